@@ -1,0 +1,8 @@
+namespace AlreNor.Hub
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    internal class CrossPromotion
+    {}
+}

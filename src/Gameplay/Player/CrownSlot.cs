@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Gameplay.Player {
+    /// <summary>
+    /// Marks where the crown sits.
+    /// </summary>
+    public class CrownSlot : MonoBehaviour {
+    }
+}
