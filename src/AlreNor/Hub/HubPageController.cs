@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AlreNor.Services.Backend;
 using AlreNor.Services.DevTools.Language;
 using AlreNor.Services.ExternalServices.Analytics;
 using AlreNor.Template;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EventListener;
 using FX;
-using Gameplay.EventListener.EventArg;
 using JetBrains.Annotations;
 using AlreNor.Services.DevTools.EventListener;
 using AlreNor.Services.GameTools;

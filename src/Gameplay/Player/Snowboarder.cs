@@ -1,11 +1,8 @@
 using System;
 using System.Linq;
-using DG.Tweening;
-using EventListener;
 using FX;
 using JetBrains.Annotations;
 using AlreNor.Services.DevTools.EventListener;
-using AlreNor.Services.DevTools.EventListener.ContextualEvent;
 using UI.InGame;
 using UnityEngine;
 
