@@ -9,6 +9,10 @@ namespace Example
     /// <summary>Small helpers the scene builders share: plain objects made as a Unity scene would hold them.</summary>
     public static class Build
     {
+        /// <summary>Scene names for HubAccessBehaviour's SceneFields (Portrait, Landscape).</summary>
+        public const string HubPortraitScene = "Hub";
+        public const string HubLandscapeScene = "HubLandscape";
+
         private static Sprite _blank;
 
         /// <summary>Placeholder art: a sprite of a blank texture.</summary>
@@ -26,6 +30,13 @@ namespace Example
                 go.SetActive(false);
             }
             return go;
+        }
+
+        /// <summary>A UI object whose transform is a RectTransform (for scripts that cast or look it up).</summary>
+        public static RectTransform RectObj(string name, Transform parent = null)
+        {
+            var go = Obj(name, parent);
+            return go.AddComponent<RectTransform>();
         }
 
         /// <summary>An asset GameObject (not in the scene; Instantiate copies it).</summary>
@@ -48,10 +59,9 @@ namespace Example
         }
 
         /// <summary>A canvas root ("Canvas" by default) for UI.</summary>
-        public static Transform Canvas(string name = "Canvas", Transform parent = null)
+        public static Transform CanvasRoot(string name = "Canvas", Transform parent = null)
         {
             var go = Obj(name, parent);
-            go.AddComponent<RectTransform>();
             go.AddComponent<Canvas>();
             return go.transform;
         }
@@ -59,7 +69,6 @@ namespace Example
         public static Text Label(string name, Transform parent, string text = "")
         {
             var go = Obj(name, parent);
-            go.AddComponent<RectTransform>();
             var label = go.AddComponent<Text>();
             label.text = text;
             return label;
@@ -68,7 +77,6 @@ namespace Example
         public static Image ImageObj(string name, Transform parent, Color? color = null)
         {
             var go = Obj(name, parent);
-            go.AddComponent<RectTransform>();
             var image = go.AddComponent<Image>();
             image.sprite = Blank;
             image.color = color ?? Color.white;
@@ -106,7 +114,11 @@ namespace Example
         /// <summary>An Animator with states (the first is the default) of the given lengths in seconds.</summary>
         public static Animator Anim(GameObject go, params (string state, float length)[] states)
         {
-            var animator = go.GetComponent<Animator>() ?? go.AddComponent<Animator>();
+            var animator = go.GetComponent<Animator>();
+            if (animator == null)
+            {
+                animator = go.AddComponent<Animator>();
+            }
             foreach (var (state, length) in states)
             {
                 Host.AddState(animator, state, length);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using AlreNor.Services.ExternalServices.Analytics;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using Button = UnityEngine.UI.Button;
 using Image = UnityEngine.UI.Image;
@@ -10,8 +9,8 @@ using Image = UnityEngine.UI.Image;
 namespace UI
 {
     /// <summary>
-    /// Share button. Click handling is empty here, and Callback sends the share analytics event to
-    /// several providers.
+    /// Share button: shares the photo the photo screen shows with a random message and the
+    /// hashtag, then Callback sends the share analytics event to several providers.
     /// </summary>
     public class PhotoSharing : MonoBehaviour
     {
@@ -33,7 +32,9 @@ namespace UI
 
         private void OnClicked()
         {
-            
+            texture2D = ToTexture2D(FindObjectOfType<FX.PhotoScreen>().GetComponentInChildren<RawImage>(true).texture);
+            Device.ShareSheet.Share(shareMessages[Random.Range(0, shareMessages.Count)] + " " + HashTag, texture2D);
+            Callback();
         }
 
         private void Callback()

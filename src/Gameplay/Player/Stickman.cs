@@ -38,7 +38,6 @@ namespace Gameplay.Player
         private bool trickyJump;
         public Action OnTrickyJumpLanded;
 
-        private AlreNor.Tools.Extensions.Shuffler<AnimationClip> trickPoseRandomizer;
         private Coroutine delayedInAirCoroutine;
         private bool isInWaitMode;
         private TrailRenderer[] trailRenderers;

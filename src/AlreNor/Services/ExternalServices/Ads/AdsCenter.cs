@@ -6,7 +6,6 @@ using AlreNor.Services.Security;
 using AlreNor.Tools.Class;
 using AlreNor.Tools.Extensions;
 using AlreNor.Tools.Unity;
-using AlreNor.View;
 using RSG;
 using System;
 using System.Collections;
@@ -121,13 +120,17 @@ namespace AlreNor.Services.ExternalServices.Ads
         }
 
         /// <summary>
-        /// Always returns null and never sets _activeLoadingScreen, so DestroyLoadingScreen has
-        /// nothing to remove.
+        /// Shows the loading screen set by SetLoadingScreen under its parent and keeps it, so
+        /// DestroyLoadingScreen removes it. Without one set, nothing shows and null is returned.
         /// </summary>
         public GameObject ShowLoadingScreen()
         {
             Debug.LogError("ShowLoadingScreen");
-            return null;
+            if (_loadingScreen != null)
+            {
+                _activeLoadingScreen = GameObject.Instantiate(_loadingScreen, _loadingScreenParent);
+            }
+            return _activeLoadingScreen;
         }
 
         public void DestroyLoadingScreen()

@@ -235,7 +235,7 @@ namespace AlreNor.Services.ExternalServices.Ads
         public RSG.IPromise<bool> LoadInterstitial()
         {
 			if (!_choosenMoPubPlateform.isActive)
-	            RSG.Promise<bool>.Rejected(new InactivePlatformException());
+	            return RSG.Promise<bool>.Rejected(new InactivePlatformException());
             
             // Returns the shared in-flight promise, so a second call does not issue another
             // request.

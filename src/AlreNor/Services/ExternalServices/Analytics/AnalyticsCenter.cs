@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using AlreNor.AssetManagement.Asset;
-using AlreNor.Services.DevTools.Debugging.DebugConsole;
-using AlreNor.Tools.DesignPattern;
 using AlreNor.Tools.Unity;
-using AlreNor.Utils;
 using UnityEngine;
 
 namespace AlreNor.Services.ExternalServices.Analytics
@@ -81,8 +77,8 @@ namespace AlreNor.Services.ExternalServices.Analytics
         public static void SendTransaction(string productId, string currencyCode, int quantity, double unitPrice, string transactionId = null, string receipt = null, string signature = null, PROVIDERS providersMask = PROVIDERS.ALL)
         {
             // Touches _instance directly, so this must not run before some SendEvent has created
-            // the instance. It also passes null in place of transactionId.
-            _instance.tenjinProvider.TenjinInstance.Transaction(productId, currencyCode, quantity, unitPrice, null, receipt, signature);
+            // the instance.
+            _instance.tenjinProvider.TenjinInstance.Transaction(productId, currencyCode, quantity, unitPrice, transactionId, receipt, signature);
             
             Dictionary<string, object> parameters = new Dictionary<string, object>
             {

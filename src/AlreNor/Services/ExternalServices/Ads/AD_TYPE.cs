@@ -1,0 +1,8 @@
+namespace AlreNor.Services.ExternalServices.Ads
+{
+    public enum AD_TYPE
+    {
+        Interstitial,
+        Rewarded
+    }
+}

@@ -1,0 +1,7 @@
+namespace AlreNor.Services.GameTools.FeedbackHaptic
+{
+    public enum FeedbackHapticType
+    {
+        ImpactLight
+    }
+}
