@@ -11,9 +11,7 @@ namespace RSG
     public interface IPromise
     {
         IPromise Then(Action onResolved);
-        IPromise Then(Func<IPromise> onResolved);
         IPromise<U> Then<U>(Func<IPromise<U>> onResolved);
-        IPromise<U> Then<U>(Func<U> onResolved);
         IPromise Catch(Action<Exception> onRejected);
     }
 
@@ -23,7 +21,6 @@ namespace RSG
     public interface IPromise<T>
     {
         IPromise Then(Action<T> onResolved);
-        IPromise Then(Func<T, IPromise> onResolved);
         IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved);
         IPromise<U> Then<U>(Func<T, U> onResolved);
         /// <summary>

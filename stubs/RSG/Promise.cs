@@ -10,22 +10,10 @@ namespace RSG
     {
         private readonly Promise<object> _inner = new Promise<object>();
 
-        public PromiseState CurState
-        {
-            get { return _inner.CurState; }
-        }
-
         public static IPromise Resolved()
         {
             var promise = new Promise();
             promise.Resolve();
-            return promise;
-        }
-
-        public static IPromise Rejected(Exception ex)
-        {
-            var promise = new Promise();
-            promise.Reject(ex);
             return promise;
         }
 
@@ -44,19 +32,9 @@ namespace RSG
             return _inner.Then(_ => onResolved());
         }
 
-        public IPromise Then(Func<IPromise> onResolved)
-        {
-            return _inner.Then(_ => onResolved());
-        }
-
         public IPromise<U> Then<U>(Func<IPromise<U>> onResolved)
         {
             return _inner.Then(_ => onResolved());
-        }
-
-        public IPromise<U> Then<U>(Func<U> onResolved)
-        {
-            return _inner.Then<U>(_ => onResolved());
         }
 
         public IPromise Catch(Action<Exception> onRejected)

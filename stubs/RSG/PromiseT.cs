@@ -96,13 +96,6 @@ namespace RSG
             return next;
         }
 
-        public IPromise Then(Func<T, IPromise> onResolved)
-        {
-            var next = new Promise();
-            Subscribe(value => Try(() => onResolved(value).Then(next.Resolve).Catch(next.Reject), next.Reject), next.Reject);
-            return next;
-        }
-
         public IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved)
         {
             var next = new Promise<U>();

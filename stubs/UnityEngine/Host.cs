@@ -2,9 +2,6 @@
 // tests. Register scenes and resources, make prefab assets, fill serialized fields as a scene file would, run frames
 // of 1/60 s, set the touch and keys, click a Button as the event system does, read what the screen shows.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -50,19 +47,17 @@ namespace UnityHost
             return go;
         }
 
-        /// <summary>Sets a field (or property) by name, public or private, declared on the type or a base class, as Unity
-        /// fills serialized fields. Values are converted: arrays or lists from any sequence, numbers, enums from names,
-        /// implicit conversions (an int to a LayerMask), a GameObject to one of its components and back.</summary>
+        /// <summary>Sets a field by name, public or private, declared on the type or a base class, as Unity fills serialized
+        /// fields. Values are converted: implicit conversions (an int to a LayerMask), a GameObject to one of its
+        /// components.</summary>
         public static void Set(object target, string field, object value)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = target.GetType(); t != null; t = t.BaseType)
             {
                 var f = t.GetField(field, flags);
-                var p = f == null ? t.GetProperty(field, flags) : null;
-                if (f != null) f.SetValue(target, Convert(value, f.FieldType));
-                else if (p?.GetSetMethod(true) != null) p.SetValue(target, Convert(value, p.PropertyType));
-                else continue;
+                if (f == null) continue;
+                f.SetValue(target, Convert(value, f.FieldType));
                 return;
             }
             throw new ArgumentException($"{target.GetType().Name} has no field {field}");
@@ -72,22 +67,11 @@ namespace UnityHost
         {
             if (value == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
             if (type.IsInstanceOfType(value)) return value;
-            var element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
-            if (value is IEnumerable items && !(value is string) && element != null)
-            {
-                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-                foreach (var item in items) list.Add(Convert(item, element));
-                if (!type.IsArray) return list;
-                var array = Array.CreateInstance(element, list.Count);
-                list.CopyTo(array, 0);
-                return array;
-            }
             if (value is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type) ?? throw new ArgumentException($"{go.name} has no {type.Name}");
-            if (value is Component component && type == typeof(GameObject)) return component.gameObject;
-            if (type.IsEnum) return value is string s ? Enum.Parse(type, s) : Enum.ToObject(type, value);
             var implicitOperator = Array.Find(type.GetMethods(BindingFlags.Static | BindingFlags.Public),
                 m => m.Name == "op_Implicit" && m.ReturnType == type && m.GetParameters()[0].ParameterType.IsInstanceOfType(value));
-            return implicitOperator != null ? implicitOperator.Invoke(null, new[] { value }) : System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+            return implicitOperator != null ? implicitOperator.Invoke(null, new[] { value })
+                : throw new ArgumentException($"a {value.GetType().Name} can't be set to a {type.Name}");
         }
 
         /// <summary>Adds a persistent call (method by name on target) to a UnityEvent: copies made by Instantiate call
@@ -107,9 +91,6 @@ namespace UnityHost
             for (int i = 0; i < n; i++) Engine.Frame();
         }
 
-        /// <summary>ceil(s * 60) frames.</summary>
-        public static void Seconds(float s) => Frames((int)Math.Ceiling(s * 60 - 1e-4));
-
         /// <summary>Mouse button 0 goes down at (x, y), in screen pixels, on the next frame.</summary>
         public static void Touch(float x, float y) => Input.Press(x, y);
 
@@ -121,8 +102,6 @@ namespace UnityHost
 
         /// <summary>GetKeyDown(k) is true during the next frame only.</summary>
         public static void Key(KeyCode k) => Input.Key(k);
-
-        public static void SetScreen(int width, int height, float dpi) => (Screen.width, Screen.height, Screen.dpi) = (width, height, dpi);
 
         /// <summary>Clicks the first Button, in hierarchy order, that is active, enabled, interactable, on a shown canvas
         /// and whose object's name or path ("Canvas/Menu/Start", or its end "Menu/Start") matches: its onClick is invoked
@@ -195,8 +174,8 @@ namespace UnityHost
         /// <summary>A state of the animator's layer, lasting lengthSeconds; the first state of a layer is its default.</summary>
         public static void AddState(Animator a, string state, float lengthSeconds, int layer = 0) => a.AddState(state, lengthSeconds, layer);
 
-        /// <summary>from may be "Any"; condition: "param" (bool true / trigger set), "!param" (bool false),
-        /// "param&gt;0.5", "param&lt;0.5", "param==3" (float/int), or null (when from reaches normalized time 1).</summary>
+        /// <summary>from may be "Any"; condition: "param" (bool true / trigger set), "!param" (bool false), or null (when
+        /// from reaches normalized time 1).</summary>
         public static void AddTransition(Animator a, string from, string to, string condition, float duration = 0f) =>
             a.AddTransition(from, to, condition, duration);
 

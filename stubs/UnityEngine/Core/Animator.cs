@@ -4,25 +4,22 @@
 // with UnityHost.Host.AddState / AddTransition / AddEvent.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace UnityEngine
 {
     public enum AnimatorUpdateMode
     {
-        Normal = 0, AnimatePhysics = 1, UnscaledTime = 2
+        Normal = 0, UnscaledTime = 2
     }
 
     public class AnimationClip : Object
     {
-        public float length { get; set; }
     }
 
     public struct AnimatorStateInfo
     {
         internal string m_Name;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
 
         /// <summary>The state's name, or "Layer.State".</summary>
         public bool IsName(string name) => m_Name != null && Animator.ShortName(name) == m_Name;
@@ -31,7 +28,6 @@ namespace UnityEngine
     public struct AnimatorTransitionInfo
     {
         internal string m_From, m_To;
-        public float normalizedTime { get; internal set; }
 
         /// <summary>"From -> To" (each side may carry its layer's name).</summary>
         public bool IsName(string name)
@@ -64,7 +60,6 @@ namespace UnityEngine
         {
             public List<State> states = new List<State>();
             public List<Transition> transitions = new List<Transition>();
-            public float weight;
             [NonSerialized] public State current, next;
             [NonSerialized] public float time, nextTime, elapsed, duration;
             [NonSerialized] public bool entered, nextEntered;
@@ -87,7 +82,6 @@ namespace UnityEngine
         [NonSerialized] private Dictionary<string, float> m_Parameters = new Dictionary<string, float>();
         [NonSerialized] private HashSet<string> m_Triggers = new HashSet<string>();
         [NonSerialized] private bool m_RanBefore;
-        public float speed { get; set; } = 1f;
         public AnimatorUpdateMode updateMode { get; set; }
 
         internal static string ShortName(string name)
@@ -100,7 +94,7 @@ namespace UnityEngine
 
         internal void AddState(string state, float length, int layer)
         {
-            while (m_Layers.Count <= layer) m_Layers.Add(new Layer { weight = m_Layers.Count == 0 ? 1f : 0f });
+            while (m_Layers.Count <= layer) m_Layers.Add(new Layer());
             m_Layers[layer].states.Add(new State { name = state, length = length });
         }
 
@@ -149,39 +143,35 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => m_Parameters[name] = value;
         public bool GetBool(string name) => GetFloat(name) != 0f || m_Triggers.Contains(name);
         public void SetBool(string name, bool value) => m_Parameters[name] = value ? 1f : 0f;
-        public int GetInteger(string name) => (int)GetFloat(name);
         public void SetInteger(string name, int value) => m_Parameters[name] = value;
         public void SetTrigger(string name) => m_Triggers.Add(name);
-        public void ResetTrigger(string name) => m_Triggers.Remove(name);
         private Layer LayerAt(int index) => index >= 0 && index < m_Layers.Count ? m_Layers[index] : null;
 
+        /// <summary>Layers are not blended, so a weight changes nothing.</summary>
         public void SetLayerWeight(int layerIndex, float weight)
         {
-            if (LayerAt(layerIndex) != null) m_Layers[layerIndex].weight = weight;
         }
-
-        public float GetLayerWeight(int layerIndex) => LayerAt(layerIndex)?.weight ?? 0f;
 
         /// <summary>During a transition the current state is still the one it leaves, as in Unity.</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             var layer = LayerAt(layerIndex);
             var state = layer?.Current;
-            return state == null ? default : new AnimatorStateInfo { m_Name = state.name, normalizedTime = layer.time, length = state.length };
+            return state == null ? default : new AnimatorStateInfo { m_Name = state.name, normalizedTime = layer.time };
         }
 
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex)
         {
             var layer = LayerAt(layerIndex);
             return layer?.next == null ? default
-                : new AnimatorTransitionInfo { m_From = layer.current.name, m_To = layer.next.name, normalizedTime = layer.elapsed / layer.duration };
+                : new AnimatorTransitionInfo { m_From = layer.current.name, m_To = layer.next.name };
         }
 
         // ---- the frame ----
 
         internal void Advance()
         {
-            float dt = (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+            float dt = updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
             for (int i = 0; i < m_Layers.Count && !m_Destroyed; i++)
             {
                 Tick(m_Layers[i], dt);
@@ -238,22 +228,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>"param" (bool true or trigger set, which it uses up), "!param", "param&gt;0.5", "param&lt;0.5",
-        /// "param==3" (also &gt;=, &lt;=, !=), or none: the state's end (normalized time 1).</summary>
+        /// <summary>"param" (bool true or trigger set, which it uses up), "!param", or none: the state's end (normalized
+        /// time 1).</summary>
         private bool Holds(string condition, Layer layer, bool any)
         {
             if (string.IsNullOrEmpty(condition)) return !any && layer.time >= 1f;
-            foreach (var op in new[] { ">=", "<=", "==", "!=", ">", "<" })
-            {
-                int at = condition.IndexOf(op, StringComparison.Ordinal);
-                if (at > 0)
-                {
-                    float left = GetFloat(condition.Substring(0, at).Trim());
-                    float right = float.Parse(condition.Substring(at + op.Length).Trim(), CultureInfo.InvariantCulture);
-                    return op == ">=" ? left >= right : op == "<=" ? left <= right : op == "==" ? left == right
-                        : op == "!=" ? left != right : op == ">" ? left > right : left < right;
-                }
-            }
             if (condition.StartsWith("!", StringComparison.Ordinal)) return !GetBool(condition.Substring(1).Trim());
             return m_Triggers.Remove(condition) || GetFloat(condition) != 0f;
         }

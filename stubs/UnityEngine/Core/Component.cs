@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Component, Behaviour, MonoBehaviour and ScriptableObject (not Unity's code):
-// the object a script lives on, enabled state, coroutines and Invoke.
+// the object a script lives on, enabled state and coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,7 +11,6 @@ namespace UnityEngine
         [NonSerialized] internal GameObject m_GameObject;
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.transform;
-        public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
         internal override string GetName() => m_GameObject != null ? m_GameObject.name : base.GetName();
 
         internal override void SetName(string value)
@@ -22,22 +21,12 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
-        public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            m_GameObject.SendMessage(methodName, value, options);
 
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             m_GameObject.SendMessageUpwards(methodName, value, options);
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            m_GameObject.BroadcastMessage(methodName, parameter, options);
     }
 
     public class Behaviour : Component
@@ -74,50 +63,14 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
-            if (m_GameObject != null && m_GameObject.activeInHierarchy) return Engine.StartCoroutine(this, routine, null, false);
+            if (m_GameObject != null && m_GameObject.activeInHierarchy) return Engine.StartCoroutine(this, routine);
             Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
             return null;
         }
 
-        public Coroutine StartCoroutine(string methodName)
+        public void StopAllCoroutines()
         {
-            foreach (var m in Engine.FindMethods(GetType(), methodName))
-            {
-                if (!typeof(IEnumerator).IsAssignableFrom(m.ReturnType) || m.GetParameters().Length > 0) continue;
-                var co = StartCoroutine((IEnumerator)m.Invoke(this, null));
-                if (co != null) co.m_Method = methodName;
-                return co;
-            }
-            Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
-            return null;
-        }
-
-        public void StopCoroutine(Coroutine routine) => StopWhere(c => c == routine);
-        public void StopCoroutine(IEnumerator routine) => StopWhere(c => c.m_Routine == routine);
-        public void StopCoroutine(string methodName) => StopWhere(c => c.m_Method == methodName && !c.m_Invoke);
-        public void StopAllCoroutines() => StopWhere(c => !c.m_Invoke);
-
-        internal void StopWhere(Predicate<Coroutine> match)
-        {
-            foreach (var co in m_Coroutines?.ToArray() ?? new Coroutine[0])
-            {
-                if (match(co)) Engine.StopCoroutine(co);
-            }
-        }
-
-        /// <summary>Calls the method by name after time seconds of game time.</summary>
-        public void Invoke(string methodName, float time)
-        {
-            if (m_GameObject.activeInHierarchy) Engine.StartCoroutine(this, InvokeRoutine(methodName, time), methodName, true);
-        }
-
-        public void CancelInvoke() => StopWhere(c => c.m_Invoke);
-        public void CancelInvoke(string methodName) => StopWhere(c => c.m_Invoke && c.m_Method == methodName);
-
-        private IEnumerator InvokeRoutine(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            if (!Engine.Call(this, methodName)) Debug.LogError($"Trying to Invoke method: {GetType().Name}.{methodName} couldn't be called.");
+            foreach (var co in m_Coroutines?.ToArray() ?? new Coroutine[0]) Engine.StopCoroutine(co);
         }
     }
 

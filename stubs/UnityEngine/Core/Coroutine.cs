@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's coroutine types (not Unity's code): Coroutine and the yield instructions
-// (WaitForSeconds in game time, WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil, WaitWhile,
-// CustomYieldInstruction). The engine's scheduler steps them (see Engine).
-using System;
+// (WaitForSeconds in game time, WaitForSecondsRealtime, WaitForEndOfFrame, CustomYieldInstruction). The engine's
+// scheduler steps them (see Engine).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -14,11 +13,8 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
-        internal string m_Method;
-        internal bool m_Invoke, m_Done;
+        internal bool m_Done;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
-        internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
         internal int m_Frame;
         internal double m_Until;
         internal object m_Wait; // null: the next frame at m_Until or later; else what it waits for
@@ -35,10 +31,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
     {
     }
 
@@ -71,19 +63,5 @@ namespace UnityEngine
                 return false;
             }
         }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) => m_Predicate = predicate;
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) => m_Predicate = predicate;
-        public override bool keepWaiting => m_Predicate();
     }
 }

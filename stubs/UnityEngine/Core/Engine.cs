@@ -14,7 +14,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         internal static readonly List<Component> Components = new List<Component>();
         private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        private static List<Coroutine> s_EndOfFrame = new List<Coroutine>(), s_AfterFixed = new List<Coroutine>();
+        private static List<Coroutine> s_EndOfFrame = new List<Coroutine>();
         private static readonly List<(Object obj, double due)> s_PendingDestroys = new List<(Object, double)>();
         private static readonly Dictionary<(Type, string), MethodInfo[]> s_Methods = new Dictionary<(Type, string), MethodInfo[]>();
 
@@ -33,7 +33,6 @@ namespace UnityEngine
             Components.Clear();
             s_Coroutines.Clear();
             s_EndOfFrame.Clear();
-            s_AfterFixed.Clear();
             s_PendingDestroys.Clear();
             (Building, Busy, InFixed) = (false, 0, false);
         }
@@ -101,8 +100,9 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>direction 0: the object; -1: it and its parents; 1: it and all its children.</summary>
-        internal static void SendMessage(GameObject go, string name, object arg, SendMessageOptions options, int direction)
+        /// <summary>direction -1: the object and its parents; 1: it and all its children. Needs a receiver, as
+        /// SendMessageOptions.RequireReceiver does.</summary>
+        internal static void SendMessage(GameObject go, string name, object arg, int direction)
         {
             var targets = new List<GameObject>();
             if (direction < 0)
@@ -111,11 +111,11 @@ namespace UnityEngine
             }
             else
             {
-                Collect(go, targets, direction > 0);
+                Collect(go, targets);
             }
             bool received = false;
             foreach (var target in targets) received |= SendToObject(target, name, arg);
-            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {name} has no receiver!");
+            if (!received) Debug.LogError($"SendMessage {name} has no receiver!");
         }
 
         /// <summary>Calls the method on every script of an active object, enabled or not (as Unity sends messages).</summary>
@@ -130,10 +130,11 @@ namespace UnityEngine
             return received;
         }
 
-        private static void Collect(GameObject go, List<GameObject> into, bool children)
+        /// <summary>The object and all its children, depth first.</summary>
+        private static void Collect(GameObject go, List<GameObject> into)
         {
             into.Add(go);
-            foreach (var child in children ? go.transform.m_Children.ToArray() : new Transform[0]) Collect(child.gameObject, into, true);
+            foreach (var child in go.transform.m_Children.ToArray()) Collect(child.gameObject, into);
         }
 
         // ---- activation and destruction ----
@@ -161,7 +162,7 @@ namespace UnityEngine
             }
             if (active && b.m_Enabled != b.m_Running) Run(b, b.m_Enabled);
             else if (!active && b.m_Running) Run(b, false);
-            if (!active && b is MonoBehaviour mono) mono.StopWhere(co => true);
+            if (!active && b is MonoBehaviour mono) mono.StopAllCoroutines();
         }
 
         private static void Run(Behaviour b, bool running)
@@ -178,21 +179,15 @@ namespace UnityEngine
             else DestroyNow(obj);
         }
 
-        /// <summary>OnDisable for every running script of the hierarchy, then OnDestroy for the awakened ones; then gone.</summary>
+        /// <summary>A GameObject (the scripts destroy nothing else): OnDisable for every running script of the hierarchy,
+        /// then OnDestroy for the awakened ones; then gone.</summary>
         internal static void DestroyNow(Object obj)
         {
-            if (!obj) return;
-            if (obj is Transform)
-            {
-                Debug.LogError("Can't destroy Transform component. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
-                return;
-            }
+            if (!(obj is GameObject go) || !go) return;
             var all = new List<GameObject>();
             var components = new List<Component>();
-            var go = obj as GameObject;
-            if (go != null) Collect(go, all, true);
+            Collect(go, all);
             all.ForEach(g => components.AddRange(g.m_Components));
-            if (obj is Component component) components.Add(component);
             foreach (var c in components.ToArray())
             {
                 if (c is Behaviour b && b.m_Running) Run(b, false);
@@ -201,20 +196,13 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb)
                 {
-                    mb.StopWhere(co => true);
+                    mb.StopAllCoroutines();
                     if (mb.m_Awoken && !mb.m_Destroyed) Call(mb, "OnDestroy");
                 }
                 c.m_Destroyed = true;
             }
-            if (obj is ScriptableObject)
-            {
-                Call(obj, "OnDisable");
-                Call(obj, "OnDestroy");
-            }
-            (obj as Component)?.m_GameObject?.m_Components.Remove((Component)obj);
             all.ForEach(g => g.m_Destroyed = true);
-            go?.transform.m_Parent?.m_Children.Remove(go.transform);
-            obj.m_Destroyed = true;
+            go.transform.m_Parent?.m_Children.Remove(go.transform);
         }
 
         private static void FlushDestroys()
@@ -237,7 +225,7 @@ namespace UnityEngine
             var all = new List<GameObject>();
             foreach (var go in Objects.ToArray())
             {
-                if (!go.m_Destroyed && go.transform.m_Parent is null && !go.m_IsAsset) Collect(go, all, true);
+                if (!go.m_Destroyed && go.transform.m_Parent is null && !go.m_IsAsset) Collect(go, all);
             }
             return all;
         }
@@ -245,16 +233,15 @@ namespace UnityEngine
         internal static string PathOf(GameObject go) =>
             go.transform.m_Parent is null ? go.name : PathOf(go.transform.m_Parent.gameObject) + "/" + go.name;
 
+        /// <summary>Components of the type (the scripts look for no GameObjects).</summary>
         internal static List<Object> FindAll(Type type, bool includeInactive, bool firstOnly)
         {
             var found = new List<Object>();
-            bool objects = type == typeof(GameObject);
-            for (int i = 0, count = objects ? Objects.Count : Components.Count; i < count; i++)
+            for (int i = 0, count = Components.Count; i < count; i++)
             {
-                var o = objects ? Objects[i] : (Object)Components[i];
-                var go = o as GameObject ?? ((Component)o).m_GameObject;
-                if (o.m_Destroyed || !type.IsInstanceOfType(o) || !(go.activeInHierarchy || includeInactive && !go.IsAsset)) continue;
-                found.Add(o);
+                var c = Components[i];
+                if (c.m_Destroyed || !type.IsInstanceOfType(c) || !(c.m_GameObject.activeInHierarchy || includeInactive && !c.m_GameObject.IsAsset)) continue;
+                found.Add(c);
                 if (firstOnly) break;
             }
             return found;
@@ -262,9 +249,9 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method, bool invoke)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { m_Owner = owner, m_Routine = routine, m_Method = method, m_Invoke = invoke };
+            var co = new Coroutine { m_Owner = owner };
             co.m_Stack.Push(routine);
             (owner.m_Coroutines ??= new List<Coroutine>()).Add(co);
             s_Coroutines.Add(co);
@@ -302,7 +289,6 @@ namespace UnityEngine
                     co.m_Stack.Pop();
                     if (co.m_Stack.Count > 0) continue;
                     StopCoroutine(co);
-                    foreach (var waiter in co.m_Waiters) Step(waiter);
                     return;
                 }
                 (co.m_Frame, co.m_Wait, co.m_Until) = (Time.frameCount, top.Current, double.NegativeInfinity);
@@ -313,16 +299,6 @@ namespace UnityEngine
                         return;
                     case WaitForEndOfFrame _:
                         s_EndOfFrame.Add(co);
-                        return;
-                    case WaitForFixedUpdate _:
-                        s_AfterFixed.Add(co);
-                        return;
-                    case Coroutine other when !other.m_Done:
-                        other.m_Waiters.Add(co);
-                        return;
-                    case Coroutine _:
-                        continue;
-                    case AsyncOperation _:
                         return;
                     case IEnumerator nested:
                         co.m_Stack.Push(nested);
@@ -341,8 +317,7 @@ namespace UnityEngine
             for (int i = 0, count = s_Coroutines.Count; i < count; i++)
             {
                 var co = s_Coroutines[i];
-                bool ready = co.m_Wait == null ? co.m_Frame < Time.frameCount && Time.s_Time + 1e-6 >= co.m_Until
-                    : co.m_Wait is AsyncOperation operation && operation.isDone;
+                bool ready = co.m_Wait == null && co.m_Frame < Time.frameCount && Time.s_Time + 1e-6 >= co.m_Until;
                 if (ready && Alive(co)) Step(co);
             }
         }
@@ -413,7 +388,6 @@ namespace UnityEngine
                     {
                         ForScripts(mb => mb.m_FixedUpdate);
                         Physics.Step(Time.fixedDeltaTime);
-                        RunWaiters(ref s_AfterFixed);
                     }
                     finally
                     {
@@ -452,23 +426,29 @@ namespace UnityEngine
             s_Coroutines.RemoveAll(co => co.m_Done);
         }
 
-        /// <summary>A single load destroys the objects of the last scene (not DontDestroyOnLoad ones, not assets); the build
+        /// <summary>A load destroys the objects of the last scene (not DontDestroyOnLoad ones, not assets); the build
         /// then runs with Awake/OnEnable deferred, which run afterwards for every active component in creation order.</summary>
-        internal static void LoadScene(Action build, bool single, Action loaded)
+        internal static void LoadScene(Action build)
         {
             Busy++;
             try
             {
-                if (single)
+                // Objects that scripts spawn while the scene is torn down (OnDisable/OnDestroy) go with it too.
+                for (var left = true; left;)
                 {
+                    left = false;
                     foreach (var go in Objects.ToArray())
                     {
-                        if (!go.m_Destroyed && go.transform.m_Parent is null && !go.m_IsAsset && !go.m_DontDestroy) DestroyNow(go);
+                        if (!go.m_Destroyed && go.transform.m_Parent is null && !go.m_IsAsset && !go.m_DontDestroy)
+                        {
+                            DestroyNow(go);
+                            left = true;
+                        }
                     }
-                    s_PendingDestroys.RemoveAll(p => p.obj.m_Destroyed);
-                    Objects.RemoveAll(go => go.m_Destroyed || go.IsAsset);
-                    Components.RemoveAll(c => c.m_Destroyed || c.m_GameObject.IsAsset);
                 }
+                s_PendingDestroys.RemoveAll(p => p.obj.m_Destroyed);
+                Objects.RemoveAll(go => go.m_Destroyed || go.IsAsset);
+                Components.RemoveAll(c => c.m_Destroyed || c.m_GameObject.IsAsset);
                 Building = true;
                 try
                 {
@@ -479,7 +459,6 @@ namespace UnityEngine
                     Building = false;
                 }
                 Array.ForEach(Components.ToArray(), RefreshComponent);
-                loaded();
             }
             finally
             {

@@ -3,14 +3,12 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
     public enum SendMessageOptions
     {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
+        RequireReceiver = 0
     }
 
     public sealed class GameObject : Object
@@ -19,17 +17,8 @@ namespace UnityEngine
         [NonSerialized] internal bool m_ActiveSelf = true, m_DontDestroy, m_IsAsset;
         [NonSerialized] private string m_Name;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false)
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var type in components) AddComponent(type);
         }
 
         internal GameObject(string name, bool rectTransform)
@@ -60,7 +49,6 @@ namespace UnityEngine
             }
         }
 
-        public Scene scene => Root.m_DontDestroy ? SceneManager.s_DontDestroyScene : SceneManager.GetActiveScene();
         internal GameObject Root => transform.root.gameObject;
         internal bool IsAsset => Root.m_IsAsset;
 
@@ -120,9 +108,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => m_Components.Find(c => type.IsInstanceOfType(c) && !c.m_Destroyed);
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
         public T[] GetComponents<T>() => Collect<T>(typeof(T), false, 0, false);
-        public Component[] GetComponents(Type type) => Collect<Component>(type, false, 0, false);
         public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component GetComponentInChildren(Type type, bool includeInactive = false) => First(Collect<Component>(type, includeInactive, 1, true));
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(typeof(T), includeInactive, 1, false);
@@ -157,23 +143,10 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            Engine.SendMessage(this, methodName, value, options, 0);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => Engine.SendMessage(this, methodName, null, options, 0);
-
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            Engine.SendMessage(this, methodName, value, options, -1);
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => Engine.SendMessage(this, methodName, null, options, -1);
+            Engine.SendMessage(this, methodName, value, -1);
 
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            Engine.SendMessage(this, methodName, parameter, options, 1);
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => Engine.SendMessage(this, methodName, null, options, 1);
-
-        /// <summary>An active object by name, or by path from its root when the name holds '/'.</summary>
-        public static GameObject Find(string name) =>
-            Engine.HierarchyOrder().Find(go => go.activeInHierarchy && (name.Contains("/") ? Engine.PathOf(go) == name.TrimStart('/') : go.name == name));
+            Engine.SendMessage(this, methodName, parameter, 1);
     }
 }

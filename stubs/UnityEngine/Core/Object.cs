@@ -8,13 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
-    }
-
     public class Object
     {
         private static int s_NextId;
@@ -22,7 +15,6 @@ namespace UnityEngine
         [NonSerialized] private int m_Id;
         [NonSerialized] private string m_Name;
         public string name { get => GetName(); set => SetName(value); }
-        public HideFlags hideFlags { get; set; }
         internal virtual string GetName() => m_Name ?? "";
         internal virtual void SetName(string value) => m_Name = value;
         public int GetInstanceID() => m_Id != 0 ? m_Id : (m_Id = ++s_NextId);
@@ -43,9 +35,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, true, null, null);
         public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
 
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position, rotation);
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
@@ -53,9 +42,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Instantiate((Object)original, parent, worldPositionStays);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Instantiate((Object)original, position, rotation);
@@ -65,7 +51,6 @@ namespace UnityEngine
 
         /// <summary>Takes effect at the end of the frame, or after t seconds of game time.</summary>
         public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -83,8 +68,6 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object =>
             Engine.FindAll(typeof(T), includeInactive, false).ConvertAll(o => (T)o).ToArray();
-
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive = false) => Engine.FindAll(type, includeInactive, false).ToArray();
     }
 
     /// <summary>Instantiate's copy: new objects of the same types, serialized fields copied, references into the copied
@@ -97,20 +80,7 @@ namespace UnityEngine
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<Object, Object>();
-            var source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                var copy = (Object)Engine.New(original.GetType());
-                CopyFields(original, copy, original.GetType(), map, 0, true);
-                copy.name = original.name + "(Clone)";
-                if (copy is ScriptableObject)
-                {
-                    Engine.Call(copy, "Awake");
-                    Engine.Call(copy, "OnEnable");
-                }
-                return copy;
-            }
-
+            var source = original as GameObject ?? ((Component)original).gameObject;
             var pairs = new List<(Component, Component)>();
             var root = CopyObject(source, null, map, pairs);
             foreach (var (src, dst) in pairs)

@@ -9,47 +9,38 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5
+        Force = 0, VelocityChange = 2
     }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        None = 0, FreezeRotation = 112, FreezeAll = 126
     }
 
     public enum RigidbodyInterpolation
     {
-        None = 0, Interpolate = 1, Extrapolate = 2
+        None = 0, Interpolate = 1
     }
 
     public enum QueryTriggerInteraction
     {
-        UseGlobal = 0, Ignore = 1, Collide = 2
+        UseGlobal = 0, Ignore = 1
     }
 
     public class Rigidbody : Component
     {
         [NonSerialized] private Vector3 m_Velocity, m_AngularVelocity;
         [NonSerialized] private Vector3? m_MovePosition;
-        [NonSerialized] private Quaternion? m_MoveRotation;
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
         public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public Vector3 angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         /// <summary>Takes the body there at the next physics step.</summary>
         public void MovePosition(Vector3 position) => m_MovePosition = position;
-        public void MoveRotation(Quaternion rot) => m_MoveRotation = rot;
 
         /// <summary>Changes the velocity at once (ignored by a kinematic body).</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => m_Velocity += isKinematic ? Vector3.zero : Change(force, mode);
@@ -57,19 +48,14 @@ namespace UnityEngine
         /// <summary>Plain: the torque changes the angular velocity as a force changes the velocity.</summary>
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => m_AngularVelocity += isKinematic ? Vector3.zero : Change(torque, mode);
 
-        private Vector3 Change(Vector3 force, ForceMode mode) =>
-            mode == ForceMode.Force ? force * (Time.fixedDeltaTime / mass)
-            : mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime
-            : mode == ForceMode.Impulse ? force / mass
-            : force;
+        /// <summary>A body of mass 1.</summary>
+        private Vector3 Change(Vector3 force, ForceMode mode) => mode == ForceMode.Force ? force * Time.fixedDeltaTime : force;
 
         internal void Integrate(float dt)
         {
             if (m_MovePosition is Vector3 target) (transform.position, m_MovePosition) = (target, null);
-            if (m_MoveRotation is Quaternion turn) (transform.rotation, m_MoveRotation) = (turn, null);
             if (isKinematic) return;
             if (useGravity) m_Velocity += Physics.gravity * dt;
-            m_Velocity *= Mathf.Clamp01(1f - drag * dt);
             m_AngularVelocity *= Mathf.Clamp01(1f - angularDrag * dt);
             var c = (int)constraints;
             m_Velocity = new Vector3((c & 2) != 0 ? 0f : m_Velocity.x, (c & 4) != 0 ? 0f : m_Velocity.y, (c & 8) != 0 ? 0f : m_Velocity.z);
@@ -101,8 +87,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>World-space box: position + center * lossyScale, size * lossyScale. The setter (for the host) keeps the
-        /// box as local center and size under the collider's transform at the time.</summary>
+        /// <summary>World-space box: position + center * lossyScale, size * lossyScale.</summary>
         public Bounds bounds
         {
             get
@@ -110,12 +95,10 @@ namespace UnityEngine
                 GetMinMax(out var min, out var max);
                 return new Bounds((min + max) * 0.5f, max - min);
             }
-            internal set => SetLocal(Divide(value.center - transform.position, transform.lossyScale), Divide(value.size, transform.lossyScale));
         }
 
         internal virtual Vector3 LocalCenter => Vector3.zero;
         internal virtual Vector3 LocalSize => Vector3.zero;
-        internal virtual void SetLocal(Vector3 center, Vector3 size) => throw new NotSupportedException();
         internal bool Live => !m_Destroyed && enabled && m_GameObject.activeInHierarchy;
 
         internal void GetMinMax(out Vector3 min, out Vector3 max)
@@ -127,9 +110,6 @@ namespace UnityEngine
             min = center - half;
             max = center + half;
         }
-
-        private static Vector3 Divide(Vector3 a, Vector3 b) =>
-            new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
     }
 
     public class BoxCollider : Collider
@@ -138,47 +118,35 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
         internal override Vector3 LocalCenter => center;
         internal override Vector3 LocalSize => size;
-        internal override void SetLocal(Vector3 c, Vector3 s) => (center, size) = (c, s);
     }
 
     /// <summary>Its box is the mesh's bounds: a center and size set by the scene's builder.</summary>
     public class MeshCollider : Collider
     {
-        [SerializeField] private Vector3 center;
+        [SerializeField] private Vector3 center = Vector3.zero;
         [SerializeField] private Vector3 size = Vector3.one;
-        public bool convex { get; set; }
         internal override Vector3 LocalCenter => center;
         internal override Vector3 LocalSize => size;
-        internal override void SetLocal(Vector3 c, Vector3 s) => (center, size) = (c, s);
     }
 
     /// <summary>Treated as its bounding box.</summary>
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
-        internal override Vector3 LocalCenter => center;
         internal override Vector3 LocalSize => Vector3.one * (2f * radius);
-        internal override void SetLocal(Vector3 c, Vector3 s) => (center, radius) = (c, Mathf.Max(s.x, Mathf.Max(s.y, s.z)) / 2f);
     }
 
     public struct RaycastHit
     {
         internal Collider m_Collider;
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider => m_Collider;
-        public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
-        public Transform transform => rigidbody != null ? rigidbody.transform : m_Collider != null ? m_Collider.transform : null;
     }
 
     public struct ContactPoint
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     /// <summary>What one side of a new contact is told about the other side.</summary>
@@ -188,41 +156,22 @@ namespace UnityEngine
         internal Rigidbody m_Rigidbody;
         internal Vector3 m_RelativeVelocity;
         internal ContactPoint[] m_Contacts;
-        public Collider collider => m_Collider;
-        public Rigidbody rigidbody => m_Rigidbody;
         public GameObject gameObject => m_Rigidbody != null ? m_Rigidbody.gameObject : m_Collider.gameObject;
-        public Transform transform => gameObject.transform;
         public Vector3 relativeVelocity => m_RelativeVelocity;
         public ContactPoint[] contacts => m_Contacts;
-        public int contactCount => m_Contacts.Length;
-        public ContactPoint GetContact(int index) => m_Contacts[index];
     }
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+        public const int DefaultRaycastLayers = -5;
         private const QueryTriggerInteraction Global = QueryTriggerInteraction.UseGlobal;
         private const float Far = float.PositiveInfinity;
         private static Dictionary<long, (Collider a, Collider b, bool trigger)> s_Contacts = new Dictionary<long, (Collider, Collider, bool)>();
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-        public static bool queriesHitTriggers { get; set; } = true;
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Far, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = Global) => Raycast(origin, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Far,
             int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = Global) =>
             Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction, out hitInfo);
-
-        public static bool Raycast(Ray ray, float maxDistance = Far, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = Global) =>
-            Raycast(ray.origin, ray.direction, out _, maxDistance, layerMask, queryTriggerInteraction);
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Far, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = Global) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Far,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = Global) =>
-            Cast(origin, direction, radius, maxDistance, layerMask, queryTriggerInteraction, out hitInfo);
 
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Far, int layerMask = DefaultRaycastLayers,
             QueryTriggerInteraction queryTriggerInteraction = Global) =>
@@ -236,28 +185,28 @@ namespace UnityEngine
         {
             hit = default;
             var dir = direction.normalized;
-            bool triggers = query == QueryTriggerInteraction.Collide || query == Global && queriesHitTriggers;
+            bool triggers = query == Global; // UseGlobal hits triggers, as Physics.queriesHitTriggers does by default
             var grow = Vector3.one * radius;
             foreach (var c in dir == Vector3.zero ? new List<Collider>() : LiveColliders())
             {
                 if ((layerMask & (1 << c.m_GameObject.layer)) == 0 || c.isTrigger && !triggers) continue;
                 c.GetMinMax(out var min, out var max);
-                if (!RayBox(origin, dir, min - grow, max + grow, Math.Min(maxDistance, hit.collider != null ? hit.distance : Far), out float t, out var normal))
+                if (!RayBox(origin, dir, min - grow, max + grow, Math.Min(maxDistance, hit.collider != null ? hit.distance : Far), out float t))
                 {
                     continue;
                 }
                 var at = origin + dir * t;
-                hit = new RaycastHit { m_Collider = c, distance = t, normal = normal, point = radius > 0f ? Vector3.Max(min, Vector3.Min(max, at)) : at };
+                hit = new RaycastHit { m_Collider = c, distance = t, point = radius > 0f ? Vector3.Max(min, Vector3.Min(max, at)) : at };
             }
             return hit.collider != null;
         }
 
         /// <summary>Slab test; false when the origin is inside the box.</summary>
-        private static bool RayBox(Vector3 origin, Vector3 dir, Vector3 min, Vector3 max, float maxDistance, out float t, out Vector3 normal)
+        private static bool RayBox(Vector3 origin, Vector3 dir, Vector3 min, Vector3 max, float maxDistance, out float t)
         {
             float near = 0f, far = maxDistance;
             int axis = -1;
-            (t, normal) = (0f, Vector3.zero);
+            t = 0f;
             for (int i = 0; i < 3; i++)
             {
                 float o = origin[i], d = dir[i];
@@ -272,7 +221,7 @@ namespace UnityEngine
                 if (near > far) return false;
             }
             if (axis < 0) return false;
-            (t, normal) = (near, Axis(axis, dir[axis] > 0f ? -1f : 1f));
+            t = near;
             return true;
         }
 
@@ -303,10 +252,10 @@ namespace UnityEngine
             for (int i = 0; i < colliders.Count; i++)
             {
                 var a = colliders[i];
-                for (int j = 0; a.m_Body != null && a.m_Body.detectCollisions && j < colliders.Count; j++)
+                for (int j = 0; a.m_Body != null && j < colliders.Count; j++)
                 {
                     var b = colliders[j];
-                    if (i == j || b.m_Body == a.m_Body || b.m_Body != null && (j < i || !b.m_Body.detectCollisions)) continue;
+                    if (i == j || b.m_Body == a.m_Body || b.m_Body != null && j < i) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && a.m_Body.isKinematic && (b.m_Body == null || b.m_Body.isKinematic) || !Overlap(a, b)) continue;
                     long key = Key(a, b);
@@ -316,7 +265,7 @@ namespace UnityEngine
             }
             foreach (var a in colliders)
             {
-                if (a.m_Body == null || a.m_Body.isKinematic || !a.m_Body.detectCollisions || a.isTrigger) continue;
+                if (a.m_Body == null || a.m_Body.isKinematic || a.isTrigger) continue;
                 foreach (var b in colliders)
                 {
                     if (b.isTrigger || b.m_Body != null && (!b.m_Body.isKinematic || b.m_Body == a.m_Body)) continue;
@@ -359,14 +308,11 @@ namespace UnityEngine
             if (v[axis] * sign < 0f) body.velocity = v - Axis(axis, v[axis]);
         }
 
-        /// <summary>The Collision that self's side receives: one contact at the middle of the overlap, its normal along the
-        /// axis of least overlap, pointing from other to self.</summary>
+        /// <summary>The Collision that self's side receives: one contact at the middle of the overlap.</summary>
         private static Collision Contact(Collider self, Collider other, Vector3 relativeVelocity)
         {
-            Vector3 lo = Vector3.Max(self.m_Min, other.m_Min), hi = Vector3.Min(self.m_Max, other.m_Max), overlap = hi - lo;
-            int axis = overlap.x <= overlap.y && overlap.x <= overlap.z ? 0 : overlap.y <= overlap.z ? 1 : 2;
-            float side = self.m_Min[axis] + self.m_Max[axis] >= other.m_Min[axis] + other.m_Max[axis] ? 1f : -1f;
-            var contact = new ContactPoint { point = (lo + hi) * 0.5f, normal = Axis(axis, side), thisCollider = self, otherCollider = other };
+            Vector3 lo = Vector3.Max(self.m_Min, other.m_Min), hi = Vector3.Min(self.m_Max, other.m_Max);
+            var contact = new ContactPoint { point = (lo + hi) * 0.5f };
             return new Collision { m_Collider = other, m_Rigidbody = other.m_Body, m_RelativeVelocity = relativeVelocity, m_Contacts = new[] { contact } };
         }
 
@@ -380,7 +326,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_Contacts.Clear();
-            (gravity, queriesHitTriggers) = (new Vector3(0f, -9.81f, 0f), true);
+            gravity = new Vector3(0f, -9.81f, 0f);
         }
     }
 }

@@ -3,35 +3,27 @@
 // registers under a path.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public struct Scene
     {
-        internal Scene(string name, int buildIndex) => (this.name, this.buildIndex) = (name, buildIndex);
-        public string name { get; }
+        internal Scene(int buildIndex) => this.buildIndex = buildIndex;
         public int buildIndex { get; }
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
     {
         private static readonly List<(string name, Action build)> s_Scenes = new List<(string, Action)>();
         private static readonly List<AsyncOperation> s_Async = new List<AsyncOperation>();
-        internal static readonly Scene s_DontDestroyScene = new Scene("DontDestroyOnLoad", -1);
-        private static Scene s_Active = new Scene(null, -1);
-        private static (int index, LoadSceneMode mode)? s_Pending;
+        private static Scene s_Active = new Scene(-1);
+        private static int? s_Pending;
 
-        /// <summary>Raised after a load's Awake and OnEnable calls.</summary>
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings => s_Scenes.Count;
         public static Scene GetActiveScene() => s_Active;
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(IndexOf(sceneName), mode);
 
@@ -39,18 +31,18 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
         {
             if (!Valid(sceneBuildIndex)) return;
-            s_Pending = (sceneBuildIndex, mode);
+            s_Pending = sceneBuildIndex;
             Engine.Flush();
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) =>
             LoadSceneAsync(IndexOf(sceneName), mode);
 
-        /// <summary>Loads at the end of the next frame or later, once allowSceneActivation is true.</summary>
+        /// <summary>Loads at the end of the next frame.</summary>
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
         {
             if (!Valid(sceneBuildIndex)) return null;
-            var operation = new AsyncOperation { m_Index = sceneBuildIndex, m_Mode = mode, m_Frame = Time.frameCount };
+            var operation = new AsyncOperation { m_Index = sceneBuildIndex, m_Frame = Time.frameCount };
             s_Async.Add(operation);
             return operation;
         }
@@ -76,38 +68,31 @@ namespace UnityEngine.SceneManagement
         {
             s_Scenes.Clear();
             s_Async.Clear();
-            (s_Active, s_Pending, sceneLoaded) = (new Scene(null, -1), null, null);
+            (s_Active, s_Pending) = (new Scene(-1), null);
         }
 
-        /// <summary>The load due at the end of this frame, if any: a LoadScene, or a LoadSceneAsync allowed to activate.</summary>
+        /// <summary>The load due at the end of this frame, if any: a LoadScene, or a LoadSceneAsync of an earlier frame.</summary>
         internal static bool TakePendingLoad(out Action load)
         {
             load = null;
             if (s_Pending.HasValue)
             {
-                var (index, mode) = s_Pending.Value;
+                var index = s_Pending.Value;
                 s_Pending = null;
-                load = () => Load(index, mode, null);
+                load = () => Load(index);
                 return true;
             }
             var operation = s_Async.Find(o => o.m_Frame < Time.frameCount);
             if (operation == null) return false;
-            operation.progress = operation.allowSceneActivation ? 1f : 0.9f;
-            if (!operation.allowSceneActivation) return false;
             s_Async.Remove(operation);
-            load = () => Load(operation.m_Index, operation.m_Mode, operation);
+            load = () => Load(operation.m_Index);
             return true;
         }
 
-        private static void Load(int index, LoadSceneMode mode, AsyncOperation operation)
+        private static void Load(int index)
         {
-            var scene = new Scene(s_Scenes[index].name, index);
-            if (mode == LoadSceneMode.Single) s_Active = scene;
-            Engine.LoadScene(s_Scenes[index].build, mode == LoadSceneMode.Single, () =>
-            {
-                sceneLoaded?.Invoke(scene, mode);
-                operation?.Complete();
-            });
+            s_Active = new Scene(index);
+            Engine.LoadScene(s_Scenes[index].build);
         }
     }
 }
@@ -117,28 +102,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal int m_Index, m_Frame;
-        internal LoadSceneMode m_Mode;
-        private Action<AsyncOperation> m_Completed;
-        public bool isDone { get; private set; }
-        public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-
-        /// <summary>Raised when the operation is done; a handler added afterwards is called at once.</summary>
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone) value(this);
-                else m_Completed += value;
-            }
-            remove => m_Completed -= value;
-        }
-
-        internal void Complete()
-        {
-            (isDone, progress) = (true, 1f);
-            m_Completed?.Invoke(this);
-        }
     }
 
     public static class Resources

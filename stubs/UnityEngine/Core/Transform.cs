@@ -1,18 +1,16 @@
 // Stand-in for the Unity engine's Transform and RectTransform (not Unity's code): local position, rotation and
 // scale under a parent, the world values computed from them, the child list and the usual moves.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum Space
     {
-        World = 0,
         Self = 1
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 m_LocalPosition;
         internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -21,7 +19,6 @@ namespace UnityEngine
         [NonSerialized] internal List<Transform> m_Children = new List<Transform>();
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
         public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
-        public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
 
         public Vector3 position
         {
@@ -38,15 +35,9 @@ namespace UnityEngine
         /// <summary>The scales multiplied up the parents (rotation not taken into account).</summary>
         public Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
         public void SetPositionAndRotation(Vector3 position, Quaternion rotation) => (this.position, this.rotation) = (position, rotation);
-
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Transform parent { get => m_Parent; set => SetParent(value, true); }
+        public Vector3 forward => rotation * Vector3.forward;
+        public Transform parent => m_Parent;
         public Transform root => m_Parent is null ? this : m_Parent.root;
-        public int childCount => m_Children.Count;
 
         public Transform GetChild(int index) =>
             index >= 0 && index < m_Children.Count ? m_Children[index] : throw new ArgumentOutOfRangeException(nameof(index), "Transform child out of bounds");
@@ -84,18 +75,6 @@ namespace UnityEngine
 
         public bool IsChildOf(Transform parent) => this == parent || !(m_Parent is null) && m_Parent.IsChildOf(parent);
 
-        /// <summary>A child by name, or a path of names separated by '/'; inactive children too.</summary>
-        public Transform Find(string n)
-        {
-            var t = this;
-            foreach (var part in n.Split('/'))
-            {
-                t = t.m_Children.Find(c => c.name == part);
-                if (t is null) return null;
-            }
-            return t;
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             var v = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
@@ -104,27 +83,10 @@ namespace UnityEngine
 
         public Vector3 InverseTransformPoint(Vector3 p) =>
             Divide(Quaternion.Inverse(m_LocalRotation) * ((m_Parent is null ? p : m_Parent.InverseTransformPoint(p)) - m_LocalPosition), m_LocalScale);
-
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) => m_LocalRotation *= Quaternion.AngleAxis(angle, axis);
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Rotate(Quaternion.Euler(eulers), relativeTo);
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) =>
-            Rotate(Quaternion.Euler(xAngle, yAngle, zAngle), relativeTo);
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) => Rotate(Quaternion.AngleAxis(angle, axis), relativeTo);
-
-        private void Rotate(Quaternion q, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) m_LocalRotation *= q;
-            else rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
@@ -134,26 +96,12 @@ namespace UnityEngine
             if (direction.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(direction, worldUp);
         }
 
-        public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
-
         private static Vector3 Divide(Vector3 a, Vector3 b) =>
             new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
     }
 
-    /// <summary>A UI element's Transform; anchoredPosition is the local x and y (anchors and pivot at the centre).</summary>
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-
-        public Vector2 anchoredPosition
-        {
-            get => new Vector2(m_LocalPosition.x, m_LocalPosition.y);
-            set => m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z);
-        }
-
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }
 }

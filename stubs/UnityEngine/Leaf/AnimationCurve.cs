@@ -9,35 +9,21 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Time;
         [SerializeField] private float m_Value;
-        [SerializeField] private float m_InTangent;
-        [SerializeField] private float m_OutTangent;
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-        {
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
+        public Keyframe(float time, float value)
         {
             m_Time = time;
             m_Value = value;
-            m_InTangent = inTangent;
-            m_OutTangent = outTangent;
         }
 
-        public float time { get => m_Time; set => m_Time = value; }
-        public float value { get => m_Value; set => m_Value = value; }
-        public float inTangent { get => m_InTangent; set => m_InTangent = value; }
-        public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
+        public float time => m_Time;
+        public float value => m_Value;
     }
 
     [Serializable]
     public class AnimationCurve
     {
         [SerializeField] private Keyframe[] m_Keys;
-
-        public AnimationCurve() : this(new Keyframe[0])
-        {
-        }
 
         public AnimationCurve(params Keyframe[] keys) => this.keys = keys;
 
@@ -50,19 +36,6 @@ namespace UnityEngine
                 m_Keys = value == null ? new Keyframe[0] : (Keyframe[]) value.Clone();
                 Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
             }
-        }
-
-        public int length => m_Keys.Length;
-
-        public Keyframe this[int index] => m_Keys[index];
-
-        public int AddKey(float time, float value)
-        {
-            var list = keys;
-            Array.Resize(ref list, list.Length + 1);
-            list[list.Length - 1] = new Keyframe(time, value);
-            keys = list;
-            return Array.FindIndex(m_Keys, k => k.time == time);
         }
 
         /// <summary>The value at time: linear between the two keys around it, the end key's value outside; 0 with no key.</summary>
@@ -91,8 +64,7 @@ namespace UnityEngine
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
-            var slope = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
+            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
     }
 }

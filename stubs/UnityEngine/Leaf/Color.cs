@@ -1,13 +1,12 @@
 // Stand-in for the Unity engine's Color, Color32 and ColorUtility (not Unity's code): RGBA colours and
 // HTML colour strings.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -33,43 +32,12 @@ namespace UnityEngine
         public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
         public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
         public static Color grey => gray;
         public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-
-        public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Color LerpUnclamped(Color a, Color b, float t)
-        {
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
-        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        public static Color operator *(Color a, float f) => new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        public static Color operator *(float f, Color a) => a * f;
-        public static Color operator /(Color a, float f) => new Color(a.r / f, a.g / f, a.b / f, a.a / f);
-
-        public static bool operator ==(Color a, Color b)
-        {
-            float dr = a.r - b.r, dg = a.g - b.g, db = a.b - b.b, da = a.a - b.a;
-            return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
-        }
-
-        public static bool operator !=(Color a, Color b) => !(a == b);
-
-        public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
-        public override bool Equals(object other) => other is Color c && Equals(c);
-        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
-    /// <summary>A colour as four bytes, as textures hold their pixels.</summary>
+    /// <summary>A colour as four bytes.</summary>
     [Serializable]
     public struct Color32
     {
@@ -90,45 +58,19 @@ namespace UnityEngine
 
         public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }
 
     public static class ColorUtility
     {
-        private static readonly Dictionary<string, string> Named = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
-        {
-            { "red", "FF0000" }, { "cyan", "00FFFF" }, { "blue", "0000FF" }, { "darkblue", "0000A0" },
-            { "lightblue", "ADD8E6" }, { "purple", "800080" }, { "yellow", "FFFF00" }, { "lime", "00FF00" },
-            { "fuchsia", "FF00FF" }, { "white", "FFFFFF" }, { "silver", "C0C0C0" }, { "grey", "808080" },
-            { "gray", "808080" }, { "black", "000000" }, { "orange", "FFA500" }, { "brown", "A52A2A" },
-            { "maroon", "800000" }, { "green", "008000" }, { "olive", "808000" }, { "navy", "000080" },
-            { "teal", "008080" }, { "aqua", "00FFFF" }, { "magenta", "FF00FF" },
-        };
-
-        /// <summary>Reads "#RGB", "#RGBA", "#RRGGBB", "#RRGGBBAA" or a colour name; false (and clear) otherwise.</summary>
+        /// <summary>Reads "#RRGGBB" or "#RRGGBBAA"; false (and clear) otherwise.</summary>
         public static bool TryParseHtmlString(string htmlString, out Color color)
         {
             color = Color.clear;
-            if (string.IsNullOrEmpty(htmlString))
+            if (string.IsNullOrEmpty(htmlString) || htmlString[0] != '#')
             {
                 return false;
             }
-            string hex;
-            if (htmlString[0] == '#')
-            {
-                hex = htmlString.Substring(1);
-            }
-            else if (!Named.TryGetValue(htmlString, out hex))
-            {
-                return false;
-            }
-            if (hex.Length == 3 || hex.Length == 4)
-            {
-                var doubled = "";
-                foreach (var ch in hex) doubled += new string(ch, 2);
-                hex = doubled;
-            }
+            var hex = htmlString.Substring(1);
             if (hex.Length == 6)
             {
                 hex += "FF";
@@ -139,13 +81,6 @@ namespace UnityEngine
             }
             color = new Color32((byte) (v >> 24), (byte) (v >> 16), (byte) (v >> 8), (byte) v);
             return true;
-        }
-
-        /// <summary>"RRGGBB" in upper-case hexadecimal, without '#'.</summary>
-        public static string ToHtmlStringRGB(Color color)
-        {
-            Color32 c = color;
-            return $"{c.r:X2}{c.g:X2}{c.b:X2}";
         }
 
         /// <summary>"RRGGBBAA" in upper-case hexadecimal, without '#'.</summary>

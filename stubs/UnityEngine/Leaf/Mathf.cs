@@ -8,69 +8,20 @@ namespace UnityEngine
     {
         public const float PI = (float) Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public static readonly float Epsilon = float.Epsilon;
-
-        public static float Sin(float f) => (float) Math.Sin(f);
-        public static float Cos(float f) => (float) Math.Cos(f);
-        public static float Tan(float f) => (float) Math.Tan(f);
-        public static float Asin(float f) => (float) Math.Asin(f);
-        public static float Acos(float f) => (float) Math.Acos(f);
-        public static float Atan(float f) => (float) Math.Atan(f);
-        public static float Atan2(float y, float x) => (float) Math.Atan2(y, x);
         public static float Sqrt(float f) => (float) Math.Sqrt(f);
-        public static float Pow(float f, float p) => (float) Math.Pow(f, p);
-        public static float Exp(float power) => (float) Math.Exp(power);
-        public static float Log(float f) => (float) Math.Log(f);
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
-
-        public static float Min(params float[] values)
-        {
-            if (values.Length == 0) return 0f;
-            var m = values[0];
-            foreach (var v in values) if (v < m) m = v;
-            return m;
-        }
-
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0) return 0;
-            var m = values[0];
-            foreach (var v in values) if (v < m) m = v;
-            return m;
-        }
-
-        public static float Max(params float[] values)
-        {
-            if (values.Length == 0) return 0f;
-            var m = values[0];
-            foreach (var v in values) if (v > m) m = v;
-            return m;
-        }
-
-        public static int Max(params int[] values)
-        {
-            if (values.Length == 0) return 0;
-            var m = values[0];
-            foreach (var v in values) if (v > m) m = v;
-            return m;
-        }
 
         /// <summary>1 for zero and positive values, -1 for negative ones.</summary>
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
-
-        public static float Round(float f) => (float) Math.Round(f);
         public static int RoundToInt(float f) => (int) Math.Round(f);
         public static float Floor(float f) => (float) Math.Floor(f);
-        public static int FloorToInt(float f) => (int) Math.Floor(f);
-        public static float Ceil(float f) => (float) Math.Ceiling(f);
         public static int CeilToInt(float f) => (int) Math.Ceiling(f);
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
@@ -79,17 +30,9 @@ namespace UnityEngine
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            return Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-        }
 
         /// <summary>t wrapped into 0..length.</summary>
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-
-        public static float PingPong(float t, float length) => length - Math.Abs(Repeat(t, length * 2f) - length);
 
         /// <summary>Shortest signed difference in degrees from current to target (-180..180).</summary>
         public static float DeltaAngle(float current, float target)
@@ -98,19 +41,9 @@ namespace UnityEngine
             return delta > 180f ? delta - 360f : delta;
         }
 
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-        }
-
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
         {
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        }
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
 
         /// <summary>
@@ -142,11 +75,6 @@ namespace UnityEngine
         public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
         {
             return SmoothDampAngle(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        }
-
-        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDampAngle(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
 
         /// <summary>SmoothDamp toward the target angle reached the short way round (the result is not wrapped).</summary>

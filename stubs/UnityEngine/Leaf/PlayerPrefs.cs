@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's PlayerPrefs (not Unity's code): int, float and string values by key, kept in
+// Stand-in for the Unity engine's PlayerPrefs (not Unity's code): string values by key, kept in
 // <persistentDataPath>/playerprefs.json (read on first use, written on every change), so they outlive a run.
 using System.Collections.Generic;
 using System.IO;
@@ -14,12 +14,7 @@ namespace UnityEngine
 
         private static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
 
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
-
-        public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
 
         public static bool HasKey(string key)
@@ -41,16 +36,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteAll()
-        {
-            lock (Gate)
-            {
-                Values.Clear();
-                Save();
-            }
-        }
-
-        /// <summary>Writes the values to the file.</summary>
         public static void Save()
         {
             lock (Gate)
@@ -77,7 +62,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The value kept under key when it has the asked type (as Unity, an int is not read as a float), else the default.</summary>
+        /// <summary>The value kept under key when it has the asked type, else the default.</summary>
         private static T Get<T>(string key, T defaultValue)
         {
             lock (Gate)
@@ -99,18 +84,9 @@ namespace UnityEngine
             var reader = new JsonTextReader(new StringReader(File.ReadAllText(FilePath))) { DateParseHandling = DateParseHandling.None };
             foreach (var property in JObject.Load(reader).Properties())
             {
-                var token = property.Value;
-                switch (token.Type)
+                if (property.Value.Type == JTokenType.String)
                 {
-                    case JTokenType.Integer:
-                        values[property.Name] = token.Value<int>();
-                        break;
-                    case JTokenType.Float:
-                        values[property.Name] = token.Value<float>();
-                        break;
-                    case JTokenType.String:
-                        values[property.Name] = token.Value<string>();
-                        break;
+                    values[property.Name] = property.Value.Value<string>();
                 }
             }
             return values;

@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine's Quaternion (not Unity's code): unit quaternions in Unity's left-handed
 // frame, Euler angles in degrees applied Z, then X, then Y.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x;
         public float y;
@@ -49,7 +48,6 @@ namespace UnityEngine
                 }
                 return new Vector3(WrapDegrees(ax), WrapDegrees(ay), WrapDegrees(az));
             }
-            set => this = Euler(value);
         }
 
         private static float WrapDegrees(double radians)
@@ -70,8 +68,6 @@ namespace UnityEngine
                 return m < Mathf.Epsilon ? identity : new Quaternion(x / m, y / m, z / m, w / m);
             }
         }
-
-        public void Normalize() => this = normalized;
 
         public static Quaternion Euler(float x, float y, float z)
         {
@@ -164,54 +160,6 @@ namespace UnityEngine
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
-        /// <summary>Angle in degrees of the rotation that turns a into b.</summary>
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            var dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return dot > 0.999999f ? 0f : (float) Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            var dot = Dot(a, b);
-            if (dot < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                dot = -dot;
-            }
-            if (dot > 0.9995f)
-            {
-                return LerpRaw(a, b, t);
-            }
-            var theta = Math.Acos(Math.Min(dot, 1f));
-            var sin = Math.Sin(theta);
-            var wa = (float) (Math.Sin((1 - t) * theta) / sin);
-            var wb = (float) (Math.Sin(t * theta) / sin);
-            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb).normalized;
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            if (Dot(a, b) < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            }
-            return LerpRaw(a, b, Mathf.Clamp01(t));
-        }
-
-        private static Quaternion LerpRaw(Quaternion a, Quaternion b, float t)
-        {
-            return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            var angle = Angle(from, to);
-            return angle == 0f ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -228,14 +176,5 @@ namespace UnityEngine
             var t = 2f * Vector3.Cross(u, point);
             return point + rotation.w * t + Vector3.Cross(u, t);
         }
-
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
-        public bool Equals(Quaternion other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
-        public override bool Equals(object other) => other is Quaternion q && Equals(q);
-        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's Random (not Unity's code): one seedable generator shared by the game;
 // InitState(seed) starts a repeatable sequence.
-using System;
 
 namespace UnityEngine
 {
@@ -33,21 +32,6 @@ namespace UnityEngine
                 while (true)
                 {
                     var p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    if (p.sqrMagnitude <= 1f)
-                    {
-                        return p;
-                    }
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    var p = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
                     if (p.sqrMagnitude <= 1f)
                     {
                         return p;

@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine's Vector2 and Vector3 (not Unity's code): plain float vectors with
 // the operators and helpers the game calls.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Vector2 : IEquatable<Vector2>
+    public struct Vector2
     {
         public float x;
         public float y;
@@ -17,106 +16,11 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public float this[int index]
-        {
-            get => index == 0 ? x : index == 1 ? y : throw new IndexOutOfRangeException("Invalid Vector2 index!");
-            set
-            {
-                if (index == 0) x = value;
-                else if (index == 1) y = value;
-                else throw new IndexOutOfRangeException("Invalid Vector2 index!");
-            }
-        }
-
         public static Vector2 zero => new Vector2(0f, 0f);
-        public static Vector2 one => new Vector2(1f, 1f);
-        public static Vector2 up => new Vector2(0f, 1f);
-        public static Vector2 down => new Vector2(0f, -1f);
-        public static Vector2 left => new Vector2(-1f, 0f);
-        public static Vector2 right => new Vector2(1f, 0f);
-
-        public float sqrMagnitude => x * x + y * y;
-        public float magnitude => (float) Math.Sqrt(x * x + y * y);
-
-        public Vector2 normalized
-        {
-            get
-            {
-                var v = this;
-                v.Normalize();
-                return v;
-            }
-        }
-
-        public void Normalize()
-        {
-            var m = magnitude;
-            this = m > 1e-5f ? this / m : zero;
-        }
-
-        public void Set(float newX, float newY)
-        {
-            x = newX;
-            y = newY;
-        }
-
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-        public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-        public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-        public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-
-        public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
-        {
-            return vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
-        }
-
-        public static float Angle(Vector2 from, Vector2 to)
-        {
-            var denominator = (float) Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < 1e-15f)
-            {
-                return 0f;
-            }
-            return (float) Math.Acos(Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f)) * Mathf.Rad2Deg;
-        }
-
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-        {
-            return Vector3.MoveTowards(current, target, maxDistanceDelta);
-        }
-
-        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-
-        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime,
-            float maxSpeed, float deltaTime)
-        {
-            Vector3 velocity = currentVelocity;
-            var result = Vector3.SmoothDamp(current, target, ref velocity, smoothTime, maxSpeed, deltaTime);
-            currentVelocity = velocity;
-            return result;
-        }
-
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-        public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-        public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
-
-        public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
-        public override bool Equals(object other) => other is Vector2 v && Equals(v);
-        public override int GetHashCode() => HashCode.Combine(x, y);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }
 
     [Serializable]
@@ -135,52 +39,25 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            z = 0f;
-        }
-
-        public float this[int index]
-        {
-            get => index == 0 ? x : index == 1 ? y : index == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!");
-            set
-            {
-                if (index == 0) x = value;
-                else if (index == 1) y = value;
-                else if (index == 2) z = value;
-                else throw new IndexOutOfRangeException("Invalid Vector3 index!");
-            }
-        }
+        public float this[int index] =>
+            index == 0 ? x : index == 1 ? y : index == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index!");
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
-        public static Vector3 back => new Vector3(0f, 0f, -1f);
 
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float) Math.Sqrt(x * x + y * y + z * z);
 
         public Vector3 normalized => Normalize(this);
 
-        public void Normalize() => this = Normalize(this);
-
         public static Vector3 Normalize(Vector3 value)
         {
             var m = value.magnitude;
             return m > kEpsilon ? value / m : zero;
-        }
-
-        public void Set(float newX, float newY, float newZ)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
         }
 
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
@@ -189,13 +66,6 @@ namespace UnityEngine
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
-        {
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
 
         public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
         public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
@@ -216,34 +86,9 @@ namespace UnityEngine
             return (float) Math.Acos(Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f)) * Mathf.Rad2Deg;
         }
 
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            var sqrMag = Dot(onNormal, onNormal);
-            return sqrMag < Mathf.Epsilon ? zero : onNormal * (Dot(vector, onNormal) / sqrMag);
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) => vector - Project(vector, planeNormal);
-
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            var delta = target - current;
-            var distance = delta.magnitude;
-            if (distance <= maxDistanceDelta || distance == 0f)
-            {
-                return target;
-            }
-            return current + delta / distance * maxDistanceDelta;
-        }
-
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime,
-            float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
 
         /// <summary>
@@ -272,7 +117,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -282,6 +126,5 @@ namespace UnityEngine
         public bool Equals(Vector3 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
         public override bool Equals(object other) => other is Vector3 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
 }

@@ -8,35 +8,10 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private Graphic m_TargetGraphic;
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
 
-        /// <summary>interactable, and no enabled CanvasGroup above (up to one ignoring its parents) forbids it.</summary>
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable)
-            {
-                return false;
-            }
-            foreach (var group in GetComponentsInParent<CanvasGroup>())
-            {
-                if (!group.enabled)
-                {
-                    continue;
-                }
-                if (!group.interactable)
-                {
-                    return false;
-                }
-                if (group.ignoreParentGroups)
-                {
-                    break;
-                }
-            }
-            return true;
-        }
+        public virtual bool IsInteractable() => m_Interactable;
     }
 
     public class Button : Selectable
@@ -48,6 +23,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public ButtonClickedEvent onClick => m_OnClick;
     }
 }
