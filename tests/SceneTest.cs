@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using AlreNor.Services.ExternalServices.Ads;
+using AlreNor.Services.DevTools.EventListener;
 using AlreNor.Services.ExternalServices.Analytics;
 using AlreNor.Services.GamingCloud;
 using Example;
@@ -32,11 +33,17 @@ namespace Tests
             Server = Runner.Start(DataPath, scene);
         }
 
-        /// <summary>What a new process would start with: the ads and analytics singletons are not built yet.</summary>
+        /// <summary>
+        /// What a new process would start with: the ads and analytics singletons are not built yet, no event value is kept.
+        /// </summary>
         protected static void NewProcess()
         {
             typeof(AdsCenter).GetProperty("Instance").SetValue(null, null);
             typeof(AnalyticsCenter).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            ((System.Collections.IDictionary)typeof(EventListenerCenter).GetField("_values", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(EventListenerCenter.Default)).Clear();
+            AdsCenter.SetCustomGDPR(null, null);
+            AdsCenter.SetLoadingScreen(null, null);
         }
 
         /// <summary>Runs example commands; returns what they printed.</summary>
@@ -70,6 +77,7 @@ namespace Tests
         {
             Server?.Dispose();
             Runner.Paced = true;
+            (MoPubManager.NoFill, MoPubManager.LoadSeconds, AdsCenter.TimeOutSecond) = (false, 1f, 10);
         }
     }
 }

@@ -105,9 +105,20 @@ namespace UnityHost
 
         /// <summary>Clicks the first Button, in hierarchy order, that is active, enabled, interactable, on a shown canvas
         /// and whose object's name or path ("Canvas/Menu/Start", or its end "Menu/Start") matches: its onClick is invoked
-        /// (as within a frame: Destroy and LoadScene take effect when it returns). False if there is none.</summary>
+        /// (as within a frame: Destroy and LoadScene take effect when it returns). False if there is none. As Unity's event
+        /// system takes a tap in a frame's Update, scripts activated since the last frame get their Start first.</summary>
         public static bool Click(string nameOrPath)
         {
+            Engine.Busy++;
+            try
+            {
+                Engine.RunStarts();
+            }
+            finally
+            {
+                Engine.Busy--;
+            }
+            Engine.Flush();
             foreach (var go in Engine.HierarchyOrder())
             {
                 var button = go.activeInHierarchy ? go.GetComponent<Button>() : null;

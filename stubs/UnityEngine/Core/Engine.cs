@@ -360,7 +360,7 @@ namespace UnityEngine
             return m == null ? null : (Action)Delegate.CreateDelegate(typeof(Action), mb, m);
         }
 
-        private static void RunStarts()
+        internal static void RunStarts()
         {
             for (int i = 0, count = Components.Count; i < count; i++)
             {
