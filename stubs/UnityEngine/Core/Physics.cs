@@ -289,7 +289,7 @@ namespace UnityEngine
             return x < y ? (x << 32) | (uint)y : (y << 32) | (uint)x;
         }
 
-        /// <summary>Moves the body out along the axis of least overlap (not a frozen one), stopping its motion into the box.</summary>
+        /// <summary>Moves the body out along the axis of least overlap (not a frozen one, not along its motion), stopping its motion into the box.</summary>
         private static void PushOut(Rigidbody body, Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax)
         {
             int axis = -1;
@@ -299,8 +299,9 @@ namespace UnityEngine
                 float up = bmax[i] - amin[i], down = amax[i] - bmin[i];
                 if (up <= 0f || down <= 0f) return;
                 if (((int)body.constraints & (2 << i)) != 0) continue;
-                if (up < best) (best, axis, sign) = (up, i, 1f);
-                if (down < best) (best, axis, sign) = (down, i, -1f);
+                // Out the side it came in by: never along its own motion, so a fast body does not cross a thin box.
+                if (up < best && body.velocity[i] <= 0f) (best, axis, sign) = (up, i, 1f);
+                if (down < best && body.velocity[i] >= 0f) (best, axis, sign) = (down, i, -1f);
             }
             if (axis < 0) return;
             body.transform.position += Axis(axis, sign * best);
