@@ -110,6 +110,9 @@ namespace Tests
             ConsentUntilRewardedLoads();
             // RewardedLoaderBehaviour refreshes the button in the frame the ad loads.
             Assert.Contains("FreeSpeed [button, clickable]", Screen);
+            Do("scene Game", "frames 1");
+            Assert.Contains("FreeSpeed [button, clickable]", Screen);
+            Assert.DoesNotContain("Exception", Log);
             Do("click FreeSpeed", "frames 5");
             Assert.Contains("SpeedPage/Level: \"LVL 2\"", Screen);
             Assert.Contains("Wallet/Money: \"$10\"", Screen);

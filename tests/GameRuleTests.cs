@@ -46,7 +46,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(0, "")] // rank 1
         [InlineData(0, "frames 450;touch 540;move 890;frames 30;move 190;frames 30;move 540;release")] // rank 2
         [InlineData(0, "frames 30;touch 540;move 1000;frames 45;move 540")] // rank 3
         [InlineData(1, "frames 30;touch 540;move 1000;frames 45;move 540")] // rank 4

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using AlreNor.Services.ExternalServices.Ads;
-using AlreNor.Services.DevTools.EventListener;
 using AlreNor.Services.ExternalServices.Analytics;
 using AlreNor.Services.GamingCloud;
 using Example;
@@ -34,14 +33,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// What a new process would start with: the ads and analytics singletons are not built yet, no event value is kept.
+        /// What a new process would start with: the ads and analytics singletons are not built yet.
         /// </summary>
         protected static void NewProcess()
         {
             typeof(AdsCenter).GetProperty("Instance").SetValue(null, null);
             typeof(AnalyticsCenter).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            ((System.Collections.IDictionary)typeof(EventListenerCenter).GetField("_values", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(EventListenerCenter.Default)).Clear();
             AdsCenter.SetCustomGDPR(null, null);
             AdsCenter.SetLoadingScreen(null, null);
         }

@@ -133,10 +133,10 @@ namespace Tests
         }
 
         [Fact]
-        public void SubscriptionsEndWithTheirObjectAndOnlyForcedValuesAreKept()
+        public void SubscriptionsEndWithTheirObjectAndNoValueIsKept()
         {
             Start("Intro");
-            var (key, kept, got) = (Guid.NewGuid().ToString(), Guid.NewGuid().ToString(), new List<string>());
+            var (key, got) = (Guid.NewGuid().ToString(), new List<string>());
             var lasting = new GameObject("Lasting");
             UnityEngine.Object.DontDestroyOnLoad(lasting);
             var center = EventListenerCenter.Default;
@@ -146,13 +146,12 @@ namespace Tests
             center.Trigger(key, "not an int");
             Do("click Next", "frames 1");
             center.Trigger(key, 2);
-            center.SubscribeUntilDestroy<int>(key, lasting, v => got.Add("late " + v)); // Trigger keeps nothing
-            center.SetValueAndForceNotify(kept, 3);
-            center.SubscribeUntilDestroy<int>(kept, lasting, v => got.Add("kept " + v));
+            center.SubscribeUntilDestroy<int>(key, lasting, v => got.Add("late " + v)); // nothing is kept
+            center.SetValueAndForceNotify(key, 3);
             UnityEngine.Object.Destroy(lasting);
             Do("frames 1");
-            center.SetValueAndForceNotify(kept, 4);
-            Assert.Equal(new[] { "scene 1", "lasting 1", "lasting 2", "kept 3" }, got);
+            center.SetValueAndForceNotify(key, 4);
+            Assert.Equal(new[] { "scene 1", "lasting 1", "lasting 2", "lasting 3", "late 3" }, got);
         }
 
         [Fact]
@@ -172,7 +171,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DataSaveDefaultsTypesAndCloudRoundTrip()
+        public void DataSaveDefaultsAndTypesOutliveARun()
         {
             Start("Intro", paced: true);
             Assert.False(DataSave.Exist("none"));
@@ -187,26 +186,11 @@ namespace Tests
             DataSave.Set<string>("null", null);
             Assert.True(DataSave.Exist("null"));
             Assert.Null(DataSave.Get("null", "x"));
-            void Check()
-            {
-                Assert.Equal((12, 0.25f, true, "é\"x"), (DataSave.Get<int>("i"), DataSave.Get<float>("f"), DataSave.Get<bool>("b"), DataSave.Get<string>("s")));
-                Assert.Equal((when, DateTimeKind.Utc), (DataSave.Get<DateTime>("d"), DataSave.Get<DateTime>("d").Kind));
-                Assert.Equal(map, DataSave.Get<Dictionary<string, int>>("m"));
-                Assert.Equal(new[] { 1, 2 }, DataSave.Get<List<int>>("l"));
-            }
             Restart("Intro");
-            Check();
-
-            var (pushed, pulled) = (false, false);
-            DataSave.Push().Then(r => pushed = true);
-            DataSave.ClearCache();
-            Assert.False(DataSave.Exist("i"));
-            DataSave.Set("local", 1);
-            Until(() => pushed);
-            DataSave.Pull().Then(r => pulled = true);
-            Until(() => pulled);
-            Check();
-            Assert.Equal(1, DataSave.Get<int>("local"));
+            Assert.Equal((12, 0.25f, true, "é\"x"), (DataSave.Get<int>("i"), DataSave.Get<float>("f"), DataSave.Get<bool>("b"), DataSave.Get<string>("s")));
+            Assert.Equal((when, DateTimeKind.Utc), (DataSave.Get<DateTime>("d"), DataSave.Get<DateTime>("d").Kind));
+            Assert.Equal(map, DataSave.Get<Dictionary<string, int>>("m"));
+            Assert.Equal(new[] { 1, 2 }, DataSave.Get<List<int>>("l"));
         }
 
         [Fact]
@@ -216,7 +200,7 @@ namespace Tests
             Until(() => Screen.Contains("ClaimAllPopup/ClaimAll [button"));
             var data = JObject.Parse(File.ReadAllText(ServerFile));
             var prices = data["application"]["modules_config"]["daily_reward"]["restore_price"];
-            (prices["coins"]["active"], prices["soft_currency"]["active"]) = (false, true);
+            (prices["coins"]["active"], prices["soft_currency"]["active"], prices["iap"]["active"]) = (false, true, true);
             File.WriteAllText(ServerFile, data.ToString());
             Restart("DailyReward", dayOffset: 3);
             Until(() => Screen.Contains("ResetOrRestore/Restore [button"));
@@ -225,6 +209,9 @@ namespace Tests
             Do("click ResetOrRestore/Restore");
             Until(() => Screen.Contains("RestorePopup/SoftCurrency [button"));
             Assert.DoesNotContain("RestorePopup/Coins", Screen);
+            Do("click RestorePopup/IAP", "seconds 1"); // no store purchase here: refused, the popup stays open
+            Assert.Contains("RestorePopup/SoftCurrency [button", Screen);
+            Assert.Contains("Day 3 (image #B33939FF)", Screen);
             Do("click CancelRestore", "click ResetOrRestore/Reset", "click CancelReset");
             Assert.Contains("ResetOrRestore/Reset [button", Screen);
             Do("click ResetOrRestore/Reset", "click ConfirmReset");

@@ -319,7 +319,8 @@ namespace GameServerStandIn
             return DailyRewards(user, new JObject());
         }
 
-        /// <summary>Makes the missed days claimable, paid with a currency that the app's config enables.</summary>
+        /// <summary>Makes the missed days claimable, paid with an in-game currency that the app's config enables (no store
+        /// purchase can be made here, so IAP is refused).</summary>
         private JToken Restore(JObject user, string currency)
         {
             string key;
@@ -331,6 +332,10 @@ namespace GameServerStandIn
             if (price == null || !(bool)price["active"])
             {
                 throw new CallError(403, "restoring with " + currency + " is not enabled in the app's config");
+            }
+            if (currency == "IAP")
+            {
+                throw new CallError(402, "no store purchase can be made here");
             }
             var streak = Streak(user);
             var states = States(streak);

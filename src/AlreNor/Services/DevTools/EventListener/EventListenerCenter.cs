@@ -7,15 +7,14 @@ namespace AlreNor.Services.DevTools.EventListener
     /// <summary>
     /// Named events. Each subscription belongs to a GameObject and ends when it is destroyed.
     /// Trigger hands a value to the current subscribers of a key and keeps nothing.
-    /// SetValueAndForceNotify keeps the value as the key's current value and notifies even when it
-    /// is unchanged; a later subscriber to that key receives it as it subscribes.
+    /// SetValueAndForceNotify notifies even when the value is unchanged. No value is handed to a later
+    /// subscriber: it subscribes in Awake, before its Start has run (RewardedUpgradeButton.RefreshDisplay).
     /// </summary>
     public class EventListenerCenter
     {
         public static EventListenerCenter Default { get; } = new EventListenerCenter();
 
         private readonly Dictionary<string, List<Subscription>> _subscriptions = new Dictionary<string, List<Subscription>>();
-        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
         private class Subscription
         {
@@ -54,10 +53,6 @@ namespace AlreNor.Services.DevTools.EventListener
             }
             list.RemoveAll(s => s.Owner == null);
             list.Add(new Subscription { Owner = owner, Handler = handler });
-            if (_values.TryGetValue(key, out object value))
-            {
-                Call(handler, value);
-            }
         }
 
         public void Trigger<T>(string key, T value)
@@ -79,7 +74,6 @@ namespace AlreNor.Services.DevTools.EventListener
 
         public void SetValueAndForceNotify<T>(string key, T value)
         {
-            _values[key] = value;
             Trigger(key, value);
         }
 
