@@ -31,7 +31,8 @@ public class AdsTest : MonoBehaviour
         AdsCenter.SetLoadingScreen(CustomLoadingScreen, CustomLoadingScreenParent);
         AdsCenter.Init();
         Sequence.Create()
-          .AddAction(() => { AdsCenter.Instance.ShowLoadingScreen(); });
+          .AddAction(() => { AdsCenter.Instance.ShowLoadingScreen(); })
+          .Run();
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using AlreNor.Services.CustomUserData;
 using Gameplay;
 using Gameplay.Player;
+using LevelDesign;
 using UI.InGame;
 using UI.Upgrade;
 using UnityEngine;
@@ -60,6 +61,11 @@ namespace Tests
             Game();
             Assert.Contains("StartMenu/Race: \"竞赛 1\"", Screen);
             Assert.Contains("Loading Level01", Log);
+            var easy1 = Resources.Load<Pattern>("Patterns/Easy1");
+            easy1.transform.position = new Vector3(3f, 0f, 5f); // a prefab saved away from the origin
+            Do("scene Game", "frames 1");
+            easy1.transform.position = Vector3.zero;
+            Assert.Contains(Object.FindObjectsOfType<Pattern>(), p => Vector3.Distance(Vector3.zero, p.GetStartPoint()) < 0.01f);
             Do("click Start", "seconds 12", "click Restart", "frames 1");
             Assert.Contains("StartMenu/Race: \"竞赛 2\"", Screen);
             Assert.Contains("Loading Level02", Log);
@@ -205,6 +211,9 @@ namespace Tests
             var respawned = Bots.Single(b => b.name == victim);
             Assert.False(respawned.IsDead);
             Assert.True(respawned.transform.position.z > Player.transform.position.z - 20);
+            Assert.False(respawned.IsInvincible); // behind the player: obstacles can kill it
+            Until(() => Player.transform.position.z - respawned.transform.position.z > 25f, 300);
+            Until(() => Player.transform.position.z - respawned.transform.position.z < 15f, 60); // brought back again
         }
 
         [Fact] // 8

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using AlreNor.Services.CustomUserData;
+using AlreNor.Services.ExternalServices.Ads;
 using Example;
 using LevelDesign;
 using UI.InGame;
@@ -93,13 +94,21 @@ namespace Tests
             Assert.DoesNotContain("WelcomeBack/", Screen);
         }
 
-        [Fact]
-        public void WelcomeBack_RewardedCollectWithoutAnAdPaysHalf()
+        [Theory]
+        [InlineData(false)] // no ad ready: no token
+        [InlineData(true)] // the ad times out behind a loading screen: the display fails
+        public void WelcomeBack_RewardedCollectWithoutAnAdPaysHalf(bool timesOut)
         {
             Game(("LastCollectedTime", DateTime.Now.AddHours(-3)));
+            if (timesOut)
+            {
+                (MoPubManager.LoadSeconds, AdsCenter.TimeOutSecond) = (5f, 1);
+                AdsCenter.SetLoadingScreen(new GameObject("LoadingScreen"), null);
+            }
             Do("click WelcomeCollectX2");
             Until(() => Money > 0, 120);
             Assert.Equal(60, Money);
+            Assert.DoesNotContain("WelcomeBack/", Screen);
         }
 
         [Theory]

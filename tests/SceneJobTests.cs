@@ -47,6 +47,7 @@ namespace Tests
             Assert.Contains("Pages/Settings/Text", Screen);
             Do("click Canvas/Close");
             Assert.Contains("Welcome to the hub", Screen);
+            Do("click OpenSettings", "click Canvas/Tabs/Home"); // left by a tab: the next Close closes the hub
             Do("click Canvas/Close", "frames 2");
             Assert.Contains("Canvas/StartMenu/Start [button", Screen);
         }
@@ -77,6 +78,8 @@ namespace Tests
             Assert.Contains("Day 3/Claim (image #20BF6BFF)", Screen);
             Do("click Day 2/Claim");
             Until(() => Screen.Contains("Day 2/Claim (image #808080FF)"));
+            Do("click Day 2/Claim", "seconds 1");
+            Assert.DoesNotContain("can't be claimed", Log);
             Assert.Equal(new[] { 0, 1 }, ServerUser["daily_reward"]["claimed"].Values<int>());
         }
 
@@ -86,6 +89,7 @@ namespace Tests
             MoPubManager.LoadSeconds = 0.3f;
             Start("AdsTest", paced: true);
             Until(() => Screen.Contains("GDPRPopup(Clone)/Accept [button"));
+            Assert.Contains("Canvas/LoadingScreen(Clone)/Text", Screen); // shown from the start
             Do("frames 30", "click Privacy");
             Assert.Contains("RewardedLamp (image #FF0000FF)", Screen);
             Assert.Contains("[Device] OpenURL https://studio.example/#/privacy", Log);
@@ -137,10 +141,13 @@ namespace Tests
         {
             var unity = UnityEngine.Analytics.Analytics.Recorded;
             int Sent(string name) => Count(name, null, unity) + Count(name, null, Facebook.Unity.FB.Recorded) + Count(name);
-            var (opens, tenjin) = (Sent("HUB_OPEN"), Tenjin.Recorded.Count);
+            var (opens, tenjin, iaps) = (Sent("HUB_OPEN"), Tenjin.Recorded.Count, Sent("IAP"));
             Start("Hub");
-            Do("frames 2");
-            Assert.Equal((opens + 3, tenjin), (Sent("HUB_OPEN"), Tenjin.Recorded.Count));
+            AnalyticsCenter.SendTransaction("board", "EUR", 1, 0.99, "order-1", providersMask: AnalyticsCenter.PROVIDERS.TENJIN); // before any event
+            Do("frames 5");
+            Assert.Equal((opens + 3, iaps), (Sent("HUB_OPEN"), Sent("IAP")));
+            Assert.Equal(new[] { "transaction", "IAP" }, Tenjin.Recorded.Skip(tenjin).Select(e => e.Name));
+            Assert.Equal("order-1", Tenjin.Recorded[tenjin].Parameters["transaction_id"]);
 
             UnityEngine.Analytics.Analytics.enabled = false; // one provider not ready: every provider waits
             var pages = Sent("SHOW_PAGE");
@@ -152,10 +159,6 @@ namespace Tests
             Assert.Equal(pages + 3, Sent("SHOW_PAGE"));
             Assert.Equal("Shop", unity.Last(e => e.Name == "SHOW_PAGE").Parameters["Page"]);
 
-            var iaps = Sent("IAP");
-            AnalyticsCenter.SendTransaction("board", "EUR", 1, 0.99, providersMask: AnalyticsCenter.PROVIDERS.TENJIN);
-            Do("frames 5");
-            Assert.Equal(new[] { "transaction", "IAP" }, Tenjin.Recorded.Skip(tenjin).Select(e => e.Name));
             AnalyticsCenter.SendTransaction("board", "EUR", 1, 0.99);
             Do("frames 5");
             Assert.Equal((iaps + 3, tenjin + 4), (Sent("IAP"), Tenjin.Recorded.Count));

@@ -49,10 +49,9 @@ namespace Gameplay {
                 currentOffset.y = -yFakeGyroValue;
             }
 
-            // Scaling the stored offset means it builds up frame to frame instead of staying in
-            // the -1..1 range.
-            currentOffset *= maxOffset;
-            transform.position = startPosition + (Vector3) currentOffset;
+            // Only the applied offset is scaled, so the stored one stays in the -1..1 range.
+            Vector2 scaledOffset = currentOffset * maxOffset;
+            transform.position = startPosition + (Vector3) scaledOffset;
             // Keeps aiming at the camera target wherever the offset puts the camera.
             transform.LookAt(player.transform);
         }

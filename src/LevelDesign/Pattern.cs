@@ -36,9 +36,9 @@ namespace LevelDesign
 
         public void SetStartPoint(Vector3 point)
         {
-            // The current start point is taken as an offset, and the transform is moved so that
-            // this point lands on the given position.
-            Vector3 differenceToCenter = this.transform.InverseTransformDirection(GetStartPoint());
+            // The current start point's offset from the transform is kept, and the transform is
+            // moved so that this point lands on the given position.
+            Vector3 differenceToCenter = GetStartPoint() - this.transform.position;
             this.transform.position = point - differenceToCenter;
         }
 

@@ -71,8 +71,7 @@ namespace AlreNor.Hub
             IndexPage = i;
             // Only pages 2 and 3 count as nested, so Close returns from them to page 0 instead of
             // closing.
-            if (i == 2 || i == 3)
-                stack++;
+            stack = i == 2 || i == 3 ? 1 : 0;
             UpdateHUB();
         }
 

@@ -57,10 +57,12 @@ namespace Gameplay.Player {
                 return target.transform.rotation;
             }
 
-            var currentRotation = transform.rotation;
-            // Smoothing Euler angles component by component can turn the long way around at 0/360.
-            return Quaternion.Euler(Vector3.SmoothDamp(currentRotation.eulerAngles, target.transform.rotation.eulerAngles,
-                                                       ref rotationVelocity, smoothTime));
+            var currentRotation = transform.rotation.eulerAngles;
+            var targetRotation = target.transform.rotation.eulerAngles;
+            // Each angle is smoothed the short way around, also across 0/360.
+            return Quaternion.Euler(Mathf.SmoothDampAngle(currentRotation.x, targetRotation.x, ref rotationVelocity.x, smoothTime),
+                                    Mathf.SmoothDampAngle(currentRotation.y, targetRotation.y, ref rotationVelocity.y, smoothTime),
+                                    Mathf.SmoothDampAngle(currentRotation.z, targetRotation.z, ref rotationVelocity.z, smoothTime));
         }
 
         private Vector3 ComputePosition() {

@@ -172,7 +172,7 @@ namespace Gameplay.Player
             foreach (Snowboarder contender in contenders.FindAll(c => !c.IsDead))
             {
                 float lag = GetLag(contender);
-                bool isContenderBehindPlayer = lag < 0;
+                bool isContenderBehindPlayer = lag > 0;
                 // A rider level with or ahead of the player (lag 0 or less than 0 is not "behind")
                 // cannot be killed by obstacles, so only riders behind the player can crash.
                 contender.IsInvincible = !isContenderBehindPlayer;
@@ -270,6 +270,7 @@ namespace Gameplay.Player
             Snowboarder newSnowboarder = Instantiate(clone);
             newSnowboarder.name = deadSnowboarder.name;
             newSnowboarder.gameObject.SetActive(true);
+            contenders.Add(newSnowboarder);
             newSnowboarder.Race();
             // The respawned rider is placed behind the player at once, unless the race is past the
             // no-teleport threshold.

@@ -81,9 +81,9 @@ namespace Gameplay.Player
             left = 0;
             right = 0;
 
-            // Both attraction lines cast the left ray, so right cancels left's attraction term and
-            // attraction adds nothing to the total.
-            left += TestAttraction(true) * 2;
+            // Attraction pulls toward its side: the right ray's pull is added, the left ray's pull
+            // subtracted, the opposite of avoidance.
+            left += TestAttraction(false) * 2;
             left += TestAvoidance(true);
             right -= TestAttraction(true) * 2;
             // Avoidance on the right is subtracted, so an obstacle on the right pushes the input

@@ -253,7 +253,7 @@ namespace Gameplay.Player
             {
                 Vector3 deltaVelocity = (Body.velocity - previousVelocity) / Time.deltaTime;
                 float boostSpeed = GetBoosterBonusSpeed();
-                Stickman.ZBlend = (ZVelocity / ForwardMaximumSpeed) + boostSpeed;
+                Stickman.ZBlend = (ZVelocity + boostSpeed) / ForwardMaximumSpeed;
 
                 boosterFxDuration = 1.5f;
                 bool isVisible = Time.time - lastBoosterTriggerTime < boosterFxDuration;
@@ -313,7 +313,7 @@ namespace Gameplay.Player
                 Gizmos.DrawLine(origin, origin + CurrentDirection * 10);
             }
 
-            Gizmos.DrawCube(origin - Vector3.down * minDistanceFromGround, Vector3.one / 2f);
+            Gizmos.DrawCube(origin + Vector3.down * minDistanceFromGround, Vector3.one / 2f);
         }
 
         private void OnCollisionEnter(Collision other)

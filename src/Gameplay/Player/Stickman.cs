@@ -132,7 +132,7 @@ namespace Gameplay.Player
             trickyJump = true;
 
             if (istrickGrabbingFxNotNull)
-                trickGrabbingFx.gameObject.SetActive(true);
+                trickGrabbingFx.gameObject.SetActive(false);
 
             if (istrickGrabbedFxNotNull)
                 trickGrabbedFx.gameObject.SetActive(true);
@@ -243,10 +243,8 @@ namespace Gameplay.Player
 
         private System.Collections.IEnumerator Land(float collisionForce)
         {
-            // minCollisionForce is added after normalising. For example, min 2, max 10 and force 6
-            // give 0.5 + 2, which clamps to 1.
-            float ratio = Mathf.Clamp01((collisionForce - minCollisionForce) / (maxCollisionForce - minCollisionForce) +
-                                        minCollisionForce);
+            // The force is normalised between the two limits: min 2, max 10 and force 6 give 0.5.
+            float ratio = Mathf.Clamp01((collisionForce - minCollisionForce) / (maxCollisionForce - minCollisionForce));
             Animator.SetLayerWeight(1, ratio);
             while (ratio > 0)
             {

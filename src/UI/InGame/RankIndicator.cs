@@ -31,6 +31,7 @@ namespace UI.InGame
         private void Start()
         {
             player = Snowboarder.FindPlayer();
+            LastPlayerRank = -1;
             // The list is rebuilt on start and after every death event, so removed riders drop out
             // of the ranking.
             FindSnowboarders(null);

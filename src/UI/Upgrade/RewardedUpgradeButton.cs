@@ -37,7 +37,7 @@ namespace UI.Upgrade
         private void OnRewardedClicked()
         {
             Debug.LogError("WelcomeBackCollectButton OnRewardedClicked");
-            // Blocks further clicks until the ad promise resolves.
+            // Blocks further clicks until the ad promise settles.
             isClicked = true;
 
             var promise = AdsCenter.Instance.DisplayRewarded();
@@ -47,6 +47,7 @@ namespace UI.Upgrade
 
         private void OnAdFailed()
         {
+            isClicked = false;
             RefreshDisplay();
         }
         

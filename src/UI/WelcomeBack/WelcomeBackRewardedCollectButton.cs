@@ -39,9 +39,13 @@ namespace UI.WelcomeBack
                 .Instance
                 .DisplayRewarded();
             promise.Then(token => OnAdSeen(token, upgradeMenu));
-            // On rejection the player still gets half the amount, which equals the base reward.
-            // OnCollected is not sent on this path.
-            promise.Catch(exception => OnAdFailed(upgradeMenu));
+            // On rejection the player still gets half the amount, which equals the base reward,
+            // and the screen closes as after a null token.
+            promise.Catch(exception =>
+            {
+                OnAdFailed(upgradeMenu);
+                SendMessageUpwards("OnCollected");
+            });
             Haptic.Heavy();
         }
 

@@ -21,11 +21,14 @@ namespace AlreNor.Template.DailyReward
             ClaimAllButton.onClick.AddListener(() =>
             {
                 Debug.LogError("CustomDailyRewardClaimAllPopupComponent AddListener");
+                // One request at a time: the button is back for a retry after a failure, or
+                // at the next Show.
+                ClaimAllButton.interactable = false;
                 DailyRewardController.ClaimAll().Then(products =>
                 {
                     gameObject.SetActive(false);
                     _claimAllPromise.Resolve();
-                });
+                }).Catch(error => ClaimAllButton.interactable = true);
                 
                 
             });
@@ -37,6 +40,7 @@ namespace AlreNor.Template.DailyReward
         public IPromise Show()
         {
             _claimAllPromise = new Promise();
+            ClaimAllButton.interactable = true;
             gameObject.SetActive(true);
             return _claimAllPromise;
         }

@@ -81,6 +81,8 @@ namespace AlreNor.Template.DailyReward
                     DailyRewardController.Claim(dailyRewardProduct).Then(data =>
                     {
                         ClaimButton.GetComponent<Image>().color = Color.grey;
+                        // A claimed row, like one claimed before, has no working click.
+                        ClaimButton.onClick.RemoveAllListeners();
                         dailyRewardProduct.SetState(DailyRewardProduct.STATE.CLAIMED);
                     }).Catch(error =>
                     {

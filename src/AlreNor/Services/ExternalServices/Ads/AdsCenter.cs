@@ -121,12 +121,13 @@ namespace AlreNor.Services.ExternalServices.Ads
 
         /// <summary>
         /// Shows the loading screen set by SetLoadingScreen under its parent and keeps it, so
-        /// DestroyLoadingScreen removes it. Without one set, nothing shows and null is returned.
+        /// DestroyLoadingScreen removes it; one already showing is kept, not shown twice. Without
+        /// one set, nothing shows and null is returned.
         /// </summary>
         public GameObject ShowLoadingScreen()
         {
             Debug.LogError("ShowLoadingScreen");
-            if (_loadingScreen != null)
+            if (_loadingScreen != null && _activeLoadingScreen == null)
             {
                 _activeLoadingScreen = GameObject.Instantiate(_loadingScreen, _loadingScreenParent);
             }

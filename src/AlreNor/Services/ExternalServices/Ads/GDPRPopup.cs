@@ -63,6 +63,8 @@ namespace AlreNor.Services.ExternalServices.Ads
                 AcceptButton.onClick.AddListener(() =>
                 {
                     Debug.LogError("GDPRPopup AddListener");
+                    // A second tap before the popup is gone changes nothing.
+                    if (_closePromise.CurState != PromiseState.Pending) return;
                     // The handlers assume GetCallBack was called first. AdsCenter does this right
                     // after Instantiate.
                     _closePromise.Resolve(true);
@@ -79,6 +81,8 @@ namespace AlreNor.Services.ExternalServices.Ads
                 RejectButton.onClick.AddListener(() =>
                 {
                     Debug.LogError("GDPRPopup AddListener22");
+                    // A second tap before the popup is gone changes nothing.
+                    if (_closePromise.CurState != PromiseState.Pending) return;
                     _closePromise.Resolve(false);
                     AdsCenter.Instance.SetGDPRConsent(GDPREvents.CONSENT_TYPE.DENIED);
                     Sequence.Run(Close, .2f);
@@ -90,6 +94,7 @@ namespace AlreNor.Services.ExternalServices.Ads
                 CloseButton.onClick.RemoveAllListeners();
                 CloseButton.onClick.AddListener(() =>
                 {        
+                    if (_closePromise.CurState != PromiseState.Pending) return;
                     _closePromise.Reject(new System.Exception("No status defined."));
                     AdsCenter.Instance.SetGDPRConsent(GDPREvents.CONSENT_TYPE.UNKNOWN);
                     Sequence.Run(Close, .2f);

@@ -234,7 +234,7 @@ namespace AlreNor.Services.ExternalServices.Ads
         
         public RSG.IPromise<bool> LoadInterstitial()
         {
-			if (!_choosenMoPubPlateform.isActive)
+			if (_choosenMoPubPlateform == null || !_choosenMoPubPlateform.isActive)
 	            return RSG.Promise<bool>.Rejected(new InactivePlatformException());
             
             // Returns the shared in-flight promise, so a second call does not issue another
@@ -433,7 +433,7 @@ namespace AlreNor.Services.ExternalServices.Ads
         public IPromise<bool> LoadRewarded()
         {
             Debug.LogError("LoadRewarded");
-			if (!_choosenMoPubPlateform.isActive)
+			if (_choosenMoPubPlateform == null || !_choosenMoPubPlateform.isActive)
 	            return Promise<bool>.Rejected(new InactivePlatformException());
             
             // Shares the in-flight request, like LoadInterstitial.
@@ -475,8 +475,8 @@ namespace AlreNor.Services.ExternalServices.Ads
         private void onRewardedVideoExpiredEvent(string adUnitId)
         {
             rewardedReady = false;
-            // Resolves false for a pending load; a later LoadRewarded then starts over.
-            _loadingRewardedPromise.Resolve(false);
+            // Resolves false for a pending load, if any; a later LoadRewarded then starts over.
+            _loadingRewardedPromise?.Resolve(false);
             _loadingRewardedPromise = null;
             Debug.Log("onRewardedVideoExpiredEvent: " + adUnitId);
         }
@@ -537,9 +537,12 @@ namespace AlreNor.Services.ExternalServices.Ads
         private void onRewardedVideoLeavingApplicationEvent(string adUnitId)
         {
             Debug.Log("onRewardedVideoLeavingApplicationEvent: " + adUnitId);
-            // Leaving the app resolves without a reward; the later close event skips the resolve
-            // because the promise is no longer pending.
-            rewardedPromise.Resolve(null);
+            // Leaving the app resolves early only once the reward is granted; otherwise the close
+            // event resolves, with the reward if it came meanwhile. A settled promise is left as is.
+            if (rewardedPromise != null && rewardedPromise.CurState == PromiseState.Pending && videoRewarded != null)
+            {
+                rewardedPromise.Resolve(videoRewarded);
+            }
         }
 
         #endregion

@@ -76,8 +76,12 @@ namespace AlreNor.Services.ExternalServices.Analytics
         
         public static void SendTransaction(string productId, string currencyCode, int quantity, double unitPrice, string transactionId = null, string receipt = null, string signature = null, PROVIDERS providersMask = PROVIDERS.ALL)
         {
-            // Touches _instance directly, so this must not run before some SendEvent has created
-            // the instance.
+            // Touches _instance directly, so the instance is created here when no SendEvent has
+            // created it yet.
+            if (_instance == null)
+            {
+                Init();
+            }
             _instance.tenjinProvider.TenjinInstance.Transaction(productId, currencyCode, quantity, unitPrice, transactionId, receipt, signature);
             
             Dictionary<string, object> parameters = new Dictionary<string, object>
