@@ -259,7 +259,7 @@ namespace AlreNor.Services.ExternalServices.Ads
             isInterstitialReady = true;
             loadingInterstitial = false;
             // The promise is left set after success, so later LoadInterstitial calls return this
-            // resolved promise until show or dismiss clears it.
+            // resolved promise until show, dismiss or expiry clears it.
             _loadingInterstitialPromise.Resolve(true);
             EventListenerCenter.Default.SetValueAndForceNotify(AdsCenter.Notif_Interstitial_Loaded, true);
         }
@@ -312,6 +312,8 @@ namespace AlreNor.Services.ExternalServices.Ads
         {
             Debug.Log("onInterstitialExpiredEvent: " + adUnitId);
             isInterstitialReady = false;
+            // Cleared like on show, so the next LoadInterstitial requests a new ad.
+            _loadingInterstitialPromise = null;
         }
 
         #endregion
