@@ -19,7 +19,7 @@ public class AdsTest : MonoBehaviour
     public GameObject CustomLoadingScreen;
     public Transform CustomLoadingScreenParent;
 	
-	private bool sw;
+	private bool isBannerHidden;
 
     /// <summary>
     /// The custom consent popup and loading screen are handed over before Init, so initialization
@@ -65,14 +65,13 @@ public class AdsTest : MonoBehaviour
     }
 
     /// <summary>
-    /// Toggles the banner. sw starts false, so the first call hides the banner and the second shows
-    /// it.
+    /// Toggles the banner. isBannerHidden starts false, so the first call hides the banner and the
+    /// second shows it.
     /// </summary>
     public void DisplayBanner()
     {
 
-		bool tempSwitch = true;
-		if(sw == true)
+		if(isBannerHidden)
 		{
 			AdsCenter.Instance.DisplayBanner();
 		}
@@ -80,8 +79,7 @@ public class AdsTest : MonoBehaviour
 		{
 			AdsCenter.Instance.HideBanner();
 		}
-		// XOR with true flips sw after every call.
-		sw ^= tempSwitch;
+		isBannerHidden = !isBannerHidden;
     }
 	
     /// <summary>

@@ -77,8 +77,8 @@ namespace AlreNor.Services.ExternalServices.Ads
         private static GameObject _activeLoadingScreen;
         public static int TimeOutSecond = 10;
 
-        private AlreNor.Tools.Class.ExponentialBackOff _interLoadBackOff;
-        private AlreNor.Tools.Class.ExponentialBackOff _rewardedLoadBackOff;
+        private ExponentialBackOff _interLoadBackOff;
+        private ExponentialBackOff _rewardedLoadBackOff;
 
         private IAdsProvider _provider;
         private bool _isProviderInitialized;

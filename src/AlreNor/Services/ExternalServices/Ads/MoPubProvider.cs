@@ -232,10 +232,10 @@ namespace AlreNor.Services.ExternalServices.Ads
             }
         }
         
-        public RSG.IPromise<bool> LoadInterstitial()
+        public IPromise<bool> LoadInterstitial()
         {
 			if (_choosenMoPubPlateform == null || !_choosenMoPubPlateform.isActive)
-	            return RSG.Promise<bool>.Rejected(new InactivePlatformException());
+	            return Promise<bool>.Rejected(new InactivePlatformException());
             
             // Returns the shared in-flight promise, so a second call does not issue another
             // request.
@@ -264,12 +264,12 @@ namespace AlreNor.Services.ExternalServices.Ads
             EventListenerCenter.Default.SetValueAndForceNotify(AdsCenter.Notif_Interstitial_Loaded, true);
         }
 
-        private void onInterstitialFailedEvent(string errorMsg, string s)
+        private void onInterstitialFailedEvent(string errorMsg, string adUnitId)
         {
             Debug.Log("onInterstitialFailedEvent: " + errorMsg);
             isInterstitialReady = false;
             loadingInterstitial = false;
-            AdsEvents.InterstitialAdsRequestFailed(s);
+            AdsEvents.InterstitialAdsRequestFailed(adUnitId);
             _loadingInterstitialPromise.Resolve(false);
             // Cleared on failure so the next LoadInterstitial issues a fresh request.
             _loadingInterstitialPromise = null;
@@ -358,13 +358,13 @@ namespace AlreNor.Services.ExternalServices.Ads
             showingBanner = false;
         }
 
-        private void onAdLoadedEvent(string s, float f)
+        private void onAdLoadedEvent(string adUnitId, float height)
         {
-            Debug.Log("onAdLoadedEvent. height: " + f);
-            Log("onAdLoadedEvent. height: " + f);
+            Debug.Log("onAdLoadedEvent. height: " + height);
+            Log("onAdLoadedEvent. height: " + height);
         }
 
-        private void onAdFailedEvent(string errorMsg, string s)
+        private void onAdFailedEvent(string errorMsg, string adUnitId)
         {
             Debug.Log("onAdFailedEvent: " + errorMsg);
             Log("onAdFailedEvent: " + errorMsg);
@@ -396,8 +396,8 @@ namespace AlreNor.Services.ExternalServices.Ads
         /// </summary>
         void Log(string msg)
         {
-            var ade = FindObjectOfType<DebugMessage>();
-            if (ade != null) ade.CurrentText = msg;
+            var debugMessage = FindObjectOfType<DebugMessage>();
+            if (debugMessage != null) debugMessage.CurrentText = msg;
         }
 
         #region REWARDED
@@ -463,14 +463,14 @@ namespace AlreNor.Services.ExternalServices.Ads
             EventListenerCenter.Default.SetValueAndForceNotify(AdsCenter.Notif_Rewarded_Loaded, true);
         }
 
-        private void onRewardedVideoFailedEvent(string errorMsg, string s)
+        private void onRewardedVideoFailedEvent(string errorMsg, string adUnitId)
         {
             Debug.Log("onRewardedVideoFailedEvent: " + errorMsg);
             _loadingRewardedPromise.Resolve(false);
             _loadingRewardedPromise = null;
             loadingRewarded = false;
             rewardedReady = false;
-            AdsEvents.RewardedAdsRequestFailed(s);
+            AdsEvents.RewardedAdsRequestFailed(adUnitId);
             EventListenerCenter.Default.SetValueAndForceNotify(AdsCenter.Notif_Rewarded_LoadFailed, true);
         }
 
@@ -497,7 +497,7 @@ namespace AlreNor.Services.ExternalServices.Ads
             EventListenerCenter.Default.SetValueAndForceNotify(AdsCenter.Notif_Rewarded_Clicked, true);
         }
 
-        private void onRewardedVideoFailedToPlayEvent(string errorMsg, string s)
+        private void onRewardedVideoFailedToPlayEvent(string errorMsg, string adUnitId)
         {
             Debug.Log("onRewardedVideoFailedToPlayEvent: " + errorMsg);
             rewardedReady = false;
@@ -505,9 +505,9 @@ namespace AlreNor.Services.ExternalServices.Ads
             EventListenerCenter.Default.SetValueAndForceNotify(AdsCenter.Notif_Rewarded_Error, true);
         }
 
-        private void onRewardedVideoReceivedRewardEvent(string s, string s1, float arg3)
+        private void onRewardedVideoReceivedRewardEvent(string adUnitId, string label, float amount)
         {
-            Debug.Log("onRewardedVideoReceivedRewardEvent: " + s + " -> " + s1 + " -> " + arg3);
+            Debug.Log("onRewardedVideoReceivedRewardEvent: " + adUnitId + " -> " + label + " -> " + amount);
             // A unique token per reward lets the caller tell granted views apart; it is delivered
             // when the video closes.
             videoRewarded = Guid.NewGuid().ToString();
@@ -645,8 +645,8 @@ namespace AlreNor.Services.ExternalServices.Ads
         /// </summary>
         public bool CanShowPopUp()
         {
-            var b = MoPubAndroid.IsGdprApplicable;
-            return (b == null || b == true) && MoPubAndroid.ShouldShowConsentDialog;
+            var gdprApplicable = MoPubAndroid.IsGdprApplicable;
+            return (gdprApplicable == null || gdprApplicable == true) && MoPubAndroid.ShouldShowConsentDialog;
         }
 
         #endregion

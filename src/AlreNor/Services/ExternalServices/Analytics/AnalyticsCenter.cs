@@ -102,9 +102,7 @@ namespace AlreNor.Services.ExternalServices.Analytics
                                                                      PROVIDERS.ANSWERS |
                                                                      PROVIDERS.GAME_ANALYTICS)
         {
-            var k = key;
-            var v = new Dictionary<string, object> { {"value" , value} };
-            SendEvent(k, v, providersMask);
+            SendEvent(key, new Dictionary<string, object> { {"value" , value} }, providersMask);
         }
         
         public static void SendEvent(string key, Dictionary<string, object> parameters = null, PROVIDERS providersMask = PROVIDERS.UNITY |
