@@ -96,11 +96,7 @@ namespace Gameplay {
         private void UpdateRotation() {
             var lookedAt = (centerPlayer ? snowboarder.transform : CameraTarget.transform).position;
 
-            Vector3 toRotation;
-
-            var lookRotation = Quaternion.LookRotation(lookedAt - transform.position);
-
-            toRotation = lookRotation.eulerAngles;
+            var toRotation = Quaternion.LookRotation(lookedAt - transform.position).eulerAngles;
 
             if (RotationSmoothingEnabled) {
                 var currentRotation = transform.rotation.eulerAngles;

@@ -18,9 +18,8 @@ namespace LevelDesign
             // to flag it in the editor.
             if (string.IsNullOrEmpty(groupTag))
             {
-                string name = "CoinGroup without a tag !";
                 Debug.LogError("CoinGroup without a tag !");
-                gameObject.name = name;
+                gameObject.name = "CoinGroup without a tag !";
                 return;
             }
 

@@ -206,8 +206,7 @@ namespace Gameplay.Player
 
         private float GetLag(Component contender)
         {
-            Vector3 transformPosition = player.transform.position;
-            return transformPosition.z - contender.transform.position.z;
+            return player.transform.position.z - contender.transform.position.z;
         }
 
         private void Cheat(Snowboarder contender)

@@ -95,7 +95,7 @@ namespace Gameplay.Player
         }
 
         //abstraction pour le test des points d'intérêts
-        private float TestAttraction(bool isLeft) => TestStache(GetLateralFocusPosition(isLeft), attractionMask);
+        private float TestAttraction(bool isLeft) => TestSphereCast(GetLateralFocusPosition(isLeft), attractionMask);
 
         private float ComputeDecisionForce()
         {
@@ -123,9 +123,9 @@ namespace Gameplay.Player
         }
 
         //abstraction pour le test des point a éviter
-        private float TestAvoidance(bool isLeft) => TestStache(GetLateralFocusPosition(isLeft), avoidanceMask);
+        private float TestAvoidance(bool isLeft) => TestSphereCast(GetLateralFocusPosition(isLeft), avoidanceMask);
 
-        private float TestStache(Vector3 position, LayerMask mask)
+        private float TestSphereCast(Vector3 position, LayerMask mask)
         {
             Vector3 pos = transform.position;
             tmpRay.origin = pos;
@@ -137,10 +137,10 @@ namespace Gameplay.Player
                 return 0;
             }
 
-            Vector3 hitDirection = hitInfo.point;
+            Vector3 hitPoint = hitInfo.point;
             // Hits that land on the opposite side of the rider from the cast direction are
             // ignored, so a wide sphere touching something across the centreline does not count.
-            bool leftRightCheatCheck = Mathf.Sign(hitDirection.x - pos.x) != Mathf.Sign(tmpRay.direction.x);
+            bool leftRightCheatCheck = Mathf.Sign(hitPoint.x - pos.x) != Mathf.Sign(tmpRay.direction.x);
             if (leftRightCheatCheck)
             {
                 return 0;
@@ -164,14 +164,14 @@ namespace Gameplay.Player
         private void OnDrawGizmosSelected()
         {
             Gizmos.color = new Color(0, 0, 1, 0.5f);
-            DrawStache(GetLateralFocusPosition(true));
-            DrawStache(GetLateralFocusPosition(false));
+            DrawSphereCast(GetLateralFocusPosition(true));
+            DrawSphereCast(GetLateralFocusPosition(false));
 
             Gizmos.color = new Color(1, 0, 0, 0.5f);
             hits.ForEach(h => Gizmos.DrawSphere(h, 1));
         }
 
-        private void DrawStache(Vector3 position)
+        private void DrawSphereCast(Vector3 position)
         {
             Gizmos.DrawLine(transform.position, position);
             Gizmos.DrawSphere(position, sphereSize);

@@ -194,20 +194,19 @@ namespace Gameplay.Player
             // il est posé sinon il est en l'air
             bool isAboveGround = Physics.Raycast(transform.position, Vector3.down, out RaycastHit hit, minDistanceFromGround,
                 LayerMask.GetMask("Default"), QueryTriggerInteraction.Ignore);
-            bool isLanded;
+            bool isInAir;
             if (isAboveGround)
             {
                 // The ray is limited to minDistanceFromGround, so a hit is never farther than that
-                // and this is false whenever ground is found; isLanded is really true when no
-                // ground is below.
-                isLanded = hit.distance > minDistanceFromGround;
+                // and this is false whenever ground is found.
+                isInAir = hit.distance > minDistanceFromGround;
             }
             else
             {
-                isLanded = true;
+                isInAir = true;
             }
 
-            if (isLanded)
+            if (isInAir)
             {
                 Stickman.OnJump();
             }
@@ -216,9 +215,8 @@ namespace Gameplay.Player
                 Stickman.OnLand(0);
             }
 
-            // Because of the inverted flag, IsInAir is true exactly when no ground was found below
-            // the rider.
-            IsInAir = isLanded;
+            // IsInAir is true exactly when no ground was found below the rider.
+            IsInAir = isInAir;
         }
 
         private void GoForward()

@@ -113,10 +113,8 @@ namespace Gameplay.Player
         {
             // Rotation is allowed only in the air and only if the last collision layer is included
             // in the mask.
-            bool isAllowedToLoop = Snowboarder.IsInAir &&
-                                   layersForRotation == (layersForRotation | (1 <<
-                                                                              Snowboarder.LastCollisionLayer));
-            return isAllowedToLoop;
+            return Snowboarder.IsInAir &&
+                   layersForRotation == (layersForRotation | (1 << Snowboarder.LastCollisionLayer));
         }
     }
 }

@@ -116,7 +116,7 @@ namespace Gameplay.Player
             // every frame.
             if (isInWaitMode == false && isDead == false)
             {
-                SetSnowSnowEmission(!InAir);
+                SetSnowEmission(!InAir);
                 SetTrails(InAir);
             }
         }
@@ -140,7 +140,7 @@ namespace Gameplay.Player
 
         public void WaitMode()
         {
-            SetSnowSnowEmission(false);
+            SetSnowEmission(false);
             // A random start time keeps waiting riders out of sync with one another.
             Animator.Play("Wait", 0, UnityEngine.Random.Range(0.0f, 1.0f));
             isInWaitMode = true;
@@ -211,7 +211,7 @@ namespace Gameplay.Player
             TriggerLandingAnimation(collisionForce);
         }
 
-        private void SetSnowSnowEmission(bool isActive)
+        private void SetSnowEmission(bool isActive)
         {
             foreach (var particle in trailParticles)
             {
@@ -264,7 +264,7 @@ namespace Gameplay.Player
             this.InAir = false;
             this.isDead = true;
 
-            this.SetSnowSnowEmission(false);
+            this.SetSnowEmission(false);
             // Trails are forced on here, and the death flag stops Update from changing them
             // afterwards.
             this.SetTrails(true);
