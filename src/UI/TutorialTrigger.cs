@@ -1,6 +1,5 @@
 using AlreNor.Services.CustomUserData;
 using UnityEngine;
-using Upgrade = UI.Upgrade.UpgradeMenu;
 
 namespace UI
 {

@@ -80,14 +80,12 @@ namespace UI.GameOver
             button.interactable = false;
             UpgradeMenu.HasCollectedMoney = true;
 
-            var callback = new ActionToken();
-
-            OnAdSeen(callback);
+            OnAdSeen(new ActionToken());
         }
 
-        private void OnAdSeen(ActionToken obj)
+        private void OnAdSeen(ActionToken token)
         {
-            if (obj != null)
+            if (token != null)
             {
                 // Resetting the count makes the next offer start again from the lowest multiplier.
                 DisplayCount = 0;

@@ -44,8 +44,8 @@ namespace UI.StartMenu
 			Debug.LogError("Android Back key");
 			if(Input.GetKeyDown(KeyCode.Escape))
 			{
-				AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.shadow.ShadowManager");
-				cls_UnityPlayer.CallStatic("Exit");
+				AndroidJavaClass shadowManager = new AndroidJavaClass("com.shadow.ShadowManager");
+				shadowManager.CallStatic("Exit");
 			}
 		}
     }

@@ -1,4 +1,3 @@
-using Upgrade = UI.Upgrade.UpgradeMenu;
 using UE = UnityEngine;
 using UnityUI = UnityEngine.UI;
 

@@ -38,7 +38,7 @@ namespace AlreNor.Template.DailyReward
             // only Cancel works.
             ApplicationController.GetSelectedApplication().Then(app =>
             {
-                Dictionary<Button, CURRENCY> _buttonCurrencyPair = new Dictionary<Button, CURRENCY>();
+                Dictionary<Button, CURRENCY> buttonCurrencyPairs = new Dictionary<Button, CURRENCY>();
 
                 // Expects daily_reward.restore_price to contain coins, premium_currency,
                 // soft_currency and iap entries, each with an "active" flag.
@@ -46,26 +46,26 @@ namespace AlreNor.Template.DailyReward
 
                 if(restorePrice["coins"]["active"].AsBool)
                 {
-                    _buttonCurrencyPair.Add(CoinsButton, CURRENCY.COINS);
+                    buttonCurrencyPairs.Add(CoinsButton, CURRENCY.COINS);
                 }
 
                 if(restorePrice["premium_currency"]["active"].AsBool)
                 {
-                    _buttonCurrencyPair.Add(PremiumCurrencyButton, CURRENCY.PREMIUM);
+                    buttonCurrencyPairs.Add(PremiumCurrencyButton, CURRENCY.PREMIUM);
                 }
 
                 if(restorePrice["soft_currency"]["active"].AsBool)
                 {
-                    _buttonCurrencyPair.Add(SoftCurrencyButton, CURRENCY.SOFT);
+                    buttonCurrencyPairs.Add(SoftCurrencyButton, CURRENCY.SOFT);
                 }
 
                 if(restorePrice["iap"]["active"].AsBool)
                 {
-                    _buttonCurrencyPair.Add(IAPButton, CURRENCY.IAP);
+                    buttonCurrencyPairs.Add(IAPButton, CURRENCY.IAP);
                 }
 
                 // Only active currencies get shown. Buttons for the others keep their scene state.
-                foreach (var entry in _buttonCurrencyPair)
+                foreach (var entry in buttonCurrencyPairs)
                 {
                     entry.Key.gameObject.SetActive(true);
                     // Each listener captures its own entry, so each button restores with its own
