@@ -40,12 +40,8 @@ namespace UI.WelcomeBack
                 .DisplayRewarded();
             promise.Then(token => OnAdSeen(token, upgradeMenu));
             // On rejection the player still gets half the amount, which equals the base reward,
-            // and the screen closes as after a null token.
-            promise.Catch(exception =>
-            {
-                OnAdFailed(upgradeMenu);
-                SendMessageUpwards("OnCollected");
-            });
+            // and the screen closes: it is handled as a null token.
+            promise.Catch(exception => OnAdSeen(null, upgradeMenu));
             Haptic.Heavy();
         }
 
